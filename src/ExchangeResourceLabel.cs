@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ExchangeResourceLabel : MonoBehaviour {
+  Text text;
+
+  void Start() {
+    text = GetComponent<Text>();
+    YJTopicManager.Instance.Subscribe("ontradeupdated", DetermineState);
+    DetermineState(null);
+  }
+
+  void DetermineState(object obj) {
+    // Updates only on ontradeupdated, so it can lag other changes to ExchangeAmount.
+    text.text = string.Format("+{0}", DataStore.Instance.ExchangeAmount);
+  }
+}

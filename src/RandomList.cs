@@ -1,0 +1,25 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using System;
+
+public static class RandomList
+{
+    /// <summary>
+    /// An in-place Fisher–Yates shuffle. Lists with 0 or 1 items stay unchanged. Each call makes a
+    /// new clock-seeded Random.
+    /// </summary>
+    public static void Shuffle<T>(this IList<T> list)
+    {
+        System.Random rng = new System.Random();
+        int n = list.Count;
+        while (n > 1)
+        {
+            n--;
+            int k = rng.Next(n + 1);
+            T value = list[k];
+            list[k] = list[n];
+            list[n] = value;
+        }
+    }
+}
