@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using zenvorix;
-using garrolio.extend;
 
 public class AlertDialog : YJPanel {
     public static AlertDialog Instance { get; private set; }

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using zenvorix;
 using UnityEngine.UI;
-using garrolio.extend;
 using System;
 
 public class BubbleTips: YJPanel {

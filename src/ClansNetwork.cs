@@ -1014,7 +1014,7 @@ public class ClansNetwork : MonoBehaviour
         return server_time - last_uptime;
     }
 
-    public static void SetLastTickTime(Action<bool> callback)
+    public static void SetLastTickTime(Action<bool> callback = null)
     {
         if (Instance == null || DataStore.Instance == null)
         {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using zenvorix;
-using garrolio.extend;
 
 public class ConfirmDialog : YJPanel {
     public static ConfirmDialog Instance { get; private set; }

@@ -1303,7 +1303,7 @@ public class DataStore : MonoBehaviour
         }
     }
     
-    public void UpdateLand(int amount)
+    public void UpdateLand(int amount = 0)
     {
         // Free land is recomputed as land minus the building count. When it would go negative it
         // is clamped to 0, and a mood penalty is charged for the amount just built.

@@ -87,7 +87,7 @@ public class Dialog : MonoBehaviour
         Opening = true;
     }
 
-    public void OpenConfirm(string msg, Action<bool, object> callback, object args, string ok = "", string cancel = "")
+    public void OpenConfirm(string msg, Action<bool, object> callback, object args = null, string ok = "", string cancel = "")
     {
         confirmGo.SetActive(true);
         confirmGo.transform.Find("Container/Text").GetComponent<Text>().text = msg;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
-using garrolio.extend;
 
 /// <summary>
 /// Runs the package check once on Awake; the result is read through CanPlay.

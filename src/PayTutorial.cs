@@ -1,5 +1,4 @@
 using UnityEngine;
-using CodeStage.AntiCheat.Storage;
 
 public class PayTutorial {
 

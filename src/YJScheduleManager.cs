@@ -123,7 +123,7 @@ public class YJScheduleManager : YJManager {
     /// Due when the counter reaches dealedFrame + frame. With dealedFrame 10 and frame 1, it is due
     /// at 11, the next unpaused pass. A frame of 0 runs on the next pass.
     /// </summary>
-    public YJFrameSchedule RunAfterFrame(int frame, Action<object> callback, object args)
+    public YJFrameSchedule RunAfterFrame(int frame, Action<object> callback, object args = null)
     {
         YJFrameSchedule frameSchedule = new YJFrameSchedule();
         frameSchedule.InvokeFrame = dealedFrame + frame;
@@ -137,7 +137,7 @@ public class YJScheduleManager : YJManager {
     /// Uses the same scaled clock as HandleTimeSchedule. Time.time 5 plus time 2 becomes due once
     /// Time.time reaches 7.
     /// </summary>
-    public YJTimeSchedule RunAfterTime(float time, Action<object> callback, object args)
+    public YJTimeSchedule RunAfterTime(float time, Action<object> callback, object args = null)
     {
         YJTimeSchedule timeSchedule = new YJTimeSchedule();
         timeSchedule.InvokeTime = Time.time + time;

@@ -65,7 +65,7 @@ public class YJTopicManager:YJManager {
     /// Delivery happens one scheduled frame later, not inside this call. An unknown topic creates
     /// an empty handler list. One failing handler does not stop the rest.
     /// </summary>
-    public void Publish(string topic, object args)
+    public void Publish(string topic, object args = null)
     {
         YJScheduleManager.Instance.RunAfterFrame(1, (object o) =>
         {

@@ -99,7 +99,7 @@ public class YJUIManager : YJManager {
     /// The instance is named after the prefab's child name, not with Unity's "(Clone)" suffix.
     /// Passing false keeps the prefab's local layout under the parent.
     /// </summary>
-    public void CreateUIAsync(string prefab, Transform parent, Action<GameObject, object> callback, object args)
+    public void CreateUIAsync(string prefab, Transform parent, Action<GameObject, object> callback, object args = null)
     {
         string path = prefab;
         YJAssetManager.Instance.LoadAsync(path, (UnityEngine.Object o, object cbArgs) =>
