@@ -87,6 +87,7 @@ public class YJPoolManager : YJManager {
         if (queueTr.Count >= maxCount)
         {
             GameObject.Destroy(tr.gameObject);
+            return;
         }
         queueTr.Enqueue(tr);
 

@@ -50,7 +50,8 @@ public class YJTopicManager:YJManager {
     }
 
     /// <summary>
-    /// Deferred one scheduled frame, so a Publish issued just before still reaches this handler.
+    /// Deferred one scheduled frame, so a handler may unsubscribe itself while it is being called.
+    /// A Publish issued in the same frame is delivered after the removal and misses this handler.
     /// </summary>
     public void Unsubscribe(string topic, Action<object> handler)
     {

@@ -50,10 +50,20 @@ namespace Game.Tests
             PlayerLoop.Step(2);
         }
 
-        /// <summary>A new PlayerPrefs file path in the temp directory (the file does not exist yet).</summary>
+        static string lastPrefsPath;
+
+        /// <summary>
+        /// A new PlayerPrefs file path in the temp directory (the file does not exist yet). The file
+        /// of the previous fresh start is deleted.
+        /// </summary>
         public static string NewPrefsPath()
         {
-            return Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Guid.NewGuid().ToString("N") + ".json");
+            if (lastPrefsPath != null && File.Exists(lastPrefsPath))
+            {
+                File.Delete(lastPrefsPath);
+            }
+            lastPrefsPath = Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Guid.NewGuid().ToString("N") + ".json");
+            return lastPrefsPath;
         }
 
         /// <summary>Listens on Application.logMessageReceived from now on, into a cleared Logs.</summary>
@@ -216,7 +226,13 @@ namespace Game.Tests
         {
             Tap("Canvas/PanelSwitcher/" + type);
             GameObject panel = Get(PanelPath(type));
-            if (type != PanelType.Production)
+            if (type == PanelType.Production)
+            {
+                // Production shows again after the backdrop's 0.125 s animation.
+                GameObject content = Get(PanelPath(type) + "/Content");
+                StepUntil(() => content.activeSelf, maxFrames, "the production panel to show");
+            }
+            else
             {
                 GameObject loading = Get(PanelPath(type) + "/Loading");
                 string loaded = PanelPath(type) + "/Content/" + ContentNames[type];
