@@ -116,6 +116,12 @@ public static class Scenes
         soundManager.HornSound = At(sound, "HornSound").AddComponent<AudioSource>();
         soundManager.MainScene = new AudioClip("main");
         soundManager.Fights = new AudioClip("fight");
+        // Each one-shot source holds its own clip.
+        soundManager.ButtonCollectSound.clip = new AudioClip("collect");
+        soundManager.ButtonClickSound.clip = new AudioClip("click");
+        soundManager.ButtonSwapSound.clip = new AudioClip("swap");
+        soundManager.VitorySound.clip = new AudioClip("victory");
+        soundManager.HornSound.clip = new AudioClip("horn");
 
         // appsecret stays empty: the code holds no secret.
         new GameObject("ClansNetwork").AddComponent<ClansNetwork>();
@@ -261,24 +267,26 @@ public static class Scenes
         At(population, "Happiness").AddComponent<HappinessLabel>();
         At(population, "Tabs/Gather");
         At(population, "Tabs/Specialist").AddComponent<CareerTab>();
-        At(population, "Amount").AddComponent<Amount>().Type = AmountType.Population;
+        AmountRow(population, AmountType.Population);
 
         GameObject buildings = At(top, "Buildings");
         foreach (string key in new[] { "land", "freeland", "building" })
         {
             Resource(buildings, key);
         }
+        // The progress of the wonder under construction.
+        At(buildings, "Wonder").AddComponent<WonderLabel>();
         Tab(buildings, "House", BuildingTabType.House);
         Tab(buildings, "Warehouse", BuildingTabType.Warehouse);
         Tab(buildings, "Specialist", BuildingTabType.Specialist);
         Tab(buildings, "Conquest", BuildingTabType.Conquest);
         Tab(buildings, "Wonder", BuildingTabType.Wonder);
-        At(buildings, "Amount").AddComponent<Amount>().Type = AmountType.Building;
+        AmountRow(buildings, AmountType.Building);
 
         GameObject army = At(top, "Army");
         Resource(army, "trophies");
         Resource(army, "skulls");
-        At(army, "Amount").AddComponent<Amount>().Type = AmountType.Conquest;
+        AmountRow(army, AmountType.Conquest);
 
         TopPanel topPanel = top.AddComponent<TopPanel>();
         Transform g = goodsBar.transform, p = population.transform, b = buildings.transform, a = army.transform;
@@ -298,6 +306,17 @@ public static class Scenes
     static void Resource(GameObject parent, string key)
     {
         At(parent, key).AddComponent<ResourceLabel>().Key = key;
+    }
+
+    // The click-amount selector: its buttons with their labels.
+    static void AmountRow(GameObject parent, AmountType type)
+    {
+        GameObject row = At(parent, "Amount");
+        foreach (string button in new[] { "1x", "10x", "100x", "1000x", "max" })
+        {
+            At(row, button + "/Text").AddComponent<Text>().text = button;
+        }
+        row.AddComponent<Amount>().Type = type;
     }
 
     static void Tab(GameObject parent, string name, BuildingTabType type)

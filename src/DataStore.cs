@@ -2329,7 +2329,7 @@ public class DataStore : MonoBehaviour
                 Resources["leather"] = (float) Resources["leather"] - (float) Population["laboureres"];
                 Resources["piety"] = (float) Resources["piety"] - (float) Population["laboureres"];
 
-                float updateAmount = Convert.ToSingle(Wonder["progress"]) + (float)Population["laboureres"] / 1000000.0f * Mathf.Pow(1.5f, Convert.ToInt32(Wonder["total"]));
+                float updateAmount = Convert.ToSingle(Wonder["progress"]) + (float)Population["laboureres"] / (1000000.0f * Mathf.Pow(1.5f, Convert.ToInt32(Wonder["total"])));
                 Wonder["progress"] = updateAmount;
                 
                 YJTopicManager.Instance.Publish("onwonderupdated", null);
@@ -2363,7 +2363,7 @@ public class DataStore : MonoBehaviour
                 Resources["leather"] = (float) Resources["leather"] - minNum;
                 Resources["piety"] = (float) Resources["piety"] - minNum;
 
-                Wonder["progress"] = Convert.ToSingle(Wonder["progress"]) + minNum / 1000000.0f * Mathf.Pow(1.5f, Convert.ToInt32(Wonder["total"]));
+                Wonder["progress"] = Convert.ToSingle(Wonder["progress"]) + minNum / (1000000.0f * Mathf.Pow(1.5f, Convert.ToInt32(Wonder["total"])));
                 YJTopicManager.Instance.Publish("onwonderupdated", null);
                 YJTopicManager.Instance.Publish("onwonderlimitedresources", null);
             } 
@@ -3148,6 +3148,7 @@ public class DataStore : MonoBehaviour
             return;
         }
         Achievements[key] = 1;
+        YJTopicManager.Instance.Publish("onachievementupdated", null);
         AchievementGetPanel.Show(key);
         int gift = YJDataManager.Instance.GetInt("achievements", key, "diamond");
         List<string> keys = new List<string>();

@@ -481,10 +481,10 @@ public class FightManager
 		
 		GameMaster.GameLog (LocalizedText.Texts ["raidingwon"]);
 		CapsSoldiers ();
-		ClearEnemies ();
 		DataStore.Instance.Lament ();
 		DataStore.Instance.EndFight ();
 		DataStore.Instance.Plunder ();
+		ClearEnemies ();
 		DataStore.Instance.AchievementGet ("raider");
 		// The domination achievement is granted when the value of Conquesting is exactly 12; mood
 		// rises by 1% of that value.
@@ -515,7 +515,8 @@ public class FightManager
 	private static void ClearEnemies() {
 		foreach (string key in sKeys) {
 			DataStore.Instance.ESoldiers [key] = 0f;
-			// Enemy levels reset to 1 so the next SpawnEnemies starts from a known state.
+			// Enemy levels reset to 1 (after Plunder has averaged them) so the next SpawnEnemies
+			// starts from a known state.
 			DataStore.Instance.ESoldierLevel [key] = 1;
 		}
 	}

@@ -409,7 +409,7 @@ public class GameMaster : MonoBehaviour
         var piety =
             (float)DataStore.Instance.Population["clerics"] *
             (DataStore.Instance.Efficiency["clerics"] * (1 + DataStore.Instance.Upgrades["writing"])) *
-            (1 + DataStore.Instance.Upgrades["secrets"] * (1 - 100 / (DataStore.Instance.Buildings["graveyard"] + 100))) *
+            (1 + DataStore.Instance.Upgrades["secrets"] * (1 - 100f / (DataStore.Instance.Buildings["graveyard"] + 100))) *
             DataStore.Instance.Efficiency["happiness"] *
             (1f + Convert.ToInt32(DataStore.Instance.Wonder["piety"]) / 10f);
         values.Add(piety);
@@ -836,7 +836,7 @@ public class GameMaster : MonoBehaviour
             var piety =
                 (float)DataStore.Instance.Population["clerics"] *
                 (DataStore.Instance.Efficiency["clerics"] * (1 + DataStore.Instance.Upgrades["writing"])) *
-                (1 + DataStore.Instance.Upgrades["secrets"] * (1 - 100 / (DataStore.Instance.Buildings["graveyard"] + 100))) *
+                (1 + DataStore.Instance.Upgrades["secrets"] * (1 - 100f / (DataStore.Instance.Buildings["graveyard"] + 100))) *
                 DataStore.Instance.Efficiency["happiness"] *
                 (1f + Convert.ToInt32(DataStore.Instance.Wonder["piety"]) / 10f) *
                 efficient;

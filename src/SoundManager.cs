@@ -61,7 +61,7 @@ public class SoundManager : MonoBehaviour
             return;
         // Each effect is a fresh pooled AudioSource instance, which lets overlapping clicks play
         // together.
-        pool.Spawn(this.ButtonClickSound);
+        pool.Spawn(this.ButtonCollectSound);
     }
 
     public void PlayClickSound()
@@ -91,7 +91,7 @@ public class SoundManager : MonoBehaviour
         if (!LocalSave.GetAudioOn())
             return;
 
-        pool.Spawn(this.ButtonClickSound);
+        pool.Spawn(this.HornSound);
     }
 
 

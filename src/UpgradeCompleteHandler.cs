@@ -56,7 +56,7 @@ public class UpgradeCompleteHandler
             DataStore.Instance.UpdatePopulation();
         }
 
-        if (key == Keys.GRANARIES)
+        if (key == Keys.GRANARIES || key == Keys.BARNFULL || key == Keys.BARNOVERFLOW)
         {
             DataStore.Instance.UpdateResourceCaps();
         }
