@@ -151,6 +151,7 @@ public class SdkManager : MonoBehaviour {
 		if (instance == null) {
 			return;
 		}
+		instance.YijieMoregame ();
 	}
 
 	public static void SetMute() {

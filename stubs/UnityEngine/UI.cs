@@ -114,7 +114,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : Selectable
+    public class Toggle : Selectable, IPointerClickHandler
     {
         bool m_IsOn;
 
@@ -122,6 +122,13 @@ namespace UnityEngine.UI
         {
             get { return m_IsOn; }
             set { m_IsOn = value; }
+        }
+
+        // What Unity's Toggle.OnPointerClick does: a tap flips it.
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (IsActive() && IsInteractable())
+                isOn = !isOn;
         }
     }
 
