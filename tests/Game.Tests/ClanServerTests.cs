@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -28,13 +26,7 @@ namespace Game.Tests
 
             public Server()
             {
-                Environment.SetEnvironmentVariable("GAME_SERVER_HOST", "localhost");
-                for (int i = 0; ; i++)
-                {
-                    S = new GameServer(15100, 20000);
-                    try { S.Start(); return; }
-                    catch (System.IO.IOException) when (i < 120) { try { S.Stop(); } catch (Exception) { } Thread.Sleep(500); }
-                }
+                S = GameTest.StartServer();
             }
 
             public int Count(string path) { lock (S.Lock) return S.Requests.Count(r => r.Path == path); }
@@ -53,21 +45,9 @@ namespace Game.Tests
             }
         }
 
-        // Frames, with real time for the HTTP round trips, until done holds.
-        static void WaitFor(Func<bool> done, string what)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done())
-            {
-                if (watch.Elapsed.TotalSeconds > 20) throw new TimeoutException("Waited for " + what);
-                PlayerLoop.Step();
-                Thread.Sleep(2);
-            }
-        }
-
         static void WaitLoaded(string panel)
         {
-            WaitFor(() => !GameTest.Get("Canvas/" + panel + "/Loading").activeSelf, panel);
+            GameTest.WaitFor(() => !GameTest.Get("Canvas/" + panel + "/Loading").activeSelf, panel);
         }
 
         // The shown texts of each shown row under path, one string per row.
@@ -83,7 +63,7 @@ namespace Game.Tests
         {
             DataStore.Instance.Upgrades["clans"] = 1;
             GameTest.Tap("Canvas/PanelSwitcher/Clans");
-            WaitFor(() => GameTest.Find(Clans) != null && !GameTest.Get("Canvas/ClansPanel/Loading").activeSelf, "the clan screen");
+            GameTest.WaitFor(() => GameTest.Find(Clans) != null && !GameTest.Get("Canvas/ClansPanel/Loading").activeSelf, "the clan screen");
         }
 
         // A player the server knows, as a saved game holds its uid.
@@ -215,11 +195,11 @@ namespace Game.Tests
             Button privacy = GameTest.Get(My + "/Buttons/Private").GetComponent<Button>();
 
             GameTest.Tap(My + "/Buttons/Private");
-            WaitFor(() => privacy.interactable, "the private reply");
+            GameTest.WaitFor(() => privacy.interactable, "the private reply");
             Assert.True(roma.Private);
             Assert.Equal(LocalizedText.Texts["public"], GameTest.Read(My + "/Buttons/Private/Text"));
             GameTest.Tap(My + "/Buttons/Private");
-            WaitFor(() => privacy.interactable, "the public reply");
+            GameTest.WaitFor(() => privacy.interactable, "the public reply");
             Assert.False(roma.Private);
 
             GameServer.Player carthage = server.S.AddPlayer("Carthage");
@@ -253,7 +233,7 @@ namespace Game.Tests
             d.Soldiers["range"] = 100f;
             GameTest.OpenPanel(PanelType.Conquest);
             GameTest.Tap("Canvas/ConquestPanel/Content/ConquestContent/Conquest/ConquestArea/conquest1");
-            WaitFor(() => !d.Raiding && server.Count("/add_skull") == 1, "the won raid to reach the server");
+            GameTest.WaitFor(() => !d.Raiding && server.Count("/add_skull") == 1, "the won raid to reach the server");
             int cups = (int)(float)d.Resources["trophies"], skulls = (int)(float)d.Resources["skulls"];
             Assert.True(cups > 0 && skulls > 0);
             Assert.Equal(cups.ToString(), server.Last("/add_cup")["cup_amt"]);
@@ -279,7 +259,7 @@ namespace Game.Tests
             GameTest.Tap("Canvas/Menu/RenameButton");
             Type("Canvas/RenamePanel/Content/Name", "Athens");
             GameTest.Tap("Canvas/RenamePanel/Content/Confirm");
-            WaitFor(() => server.Count("/set_nickname") == 1, "the new name to reach the server");
+            GameTest.WaitFor(() => server.Count("/set_nickname") == 1, "the new name to reach the server");
 
             Assert.False(GameTest.Get("Canvas/RenamePanel/Content").activeSelf);
             Assert.Equal(me.Uid, server.Last("/set_nickname")["uid"]);
@@ -293,7 +273,7 @@ namespace Game.Tests
             for (int i = 0; i < 14; i++) server.S.AddPlayer("p" + i, "King" + i, cups: i * 10, career: 1 + i % 5);
             GameTest.Start();
             GameTest.Tap("Canvas/PanelSwitcher/Rank");
-            WaitFor(() => GameTest.Find(Ranks) != null && !GameTest.Get("Canvas/RankPanel/Loading").activeSelf, "the rank screen");
+            GameTest.WaitFor(() => GameTest.Find(Ranks) != null && !GameTest.Get("Canvas/RankPanel/Loading").activeSelf, "the rank screen");
             Assert.True(GameTest.Get(Ranks + "/FirstTime").activeInHierarchy);
             const string error = Ranks + "/FirstTime/Error";
 
@@ -305,12 +285,12 @@ namespace Game.Tests
             Assert.Equal(0, server.Count("/set_real_name"));
             Type(Ranks + "/FirstTime/Name", "King3");
             GameTest.Tap(Ranks + "/FirstTime/Confirm");
-            WaitFor(() => GameTest.Get(error).activeSelf, "the duplicate reply");
+            GameTest.WaitFor(() => GameTest.Get(error).activeSelf, "the duplicate reply");
             Assert.Equal(LocalizedText.Texts["duplicate"], GameTest.Read(error));
 
             Type(Ranks + "/FirstTime/Name", "Pericles");
             GameTest.Tap(Ranks + "/FirstTime/Confirm");
-            WaitFor(() => GameTest.Get(Ranks + "/Rank").activeInHierarchy, "the ranks");
+            GameTest.WaitFor(() => GameTest.Get(Ranks + "/Rank").activeInHierarchy, "the ranks");
             Assert.Equal("Pericles", server.S.Players[DataStore.Instance.Uid].RealName);
 
             // 15 rulers, 10 rows a page: rank, ruler, trophies.
@@ -344,7 +324,7 @@ namespace Game.Tests
             me.LastUptime = server.S.UnixNow() - 1200;
 
             GameTest.Start(keepPrefs: true);
-            WaitFor(() => server.Count("/get_server_time") == 1 && !GameTest.Get("Canvas/OfflineManager/Content").activeSelf, "the offline earnings");
+            GameTest.WaitFor(() => server.Count("/get_server_time") == 1 && !GameTest.Get("Canvas/OfflineManager/Content").activeSelf, "the offline earnings");
             PlayerLoop.StepSeconds(1f);
             // 1200 s x 0.4 x 0.1 = 48, plus the tick just run.
             Assert.Equal(((int)(food + 48.4f)).ToString(), GameTest.Read("Canvas/TopPanel/Resources/food"));
@@ -353,7 +333,7 @@ namespace Game.Tests
             server.S.Stop();
 
             GameTest.Start(keepPrefs: true);
-            WaitFor(() => GameTest.Get("Canvas/OfflineManager/Content/Container").activeInHierarchy, "the retry/cancel overlay");
+            GameTest.WaitFor(() => GameTest.Get("Canvas/OfflineManager/Content/Container").activeInHierarchy, "the retry/cancel overlay");
             Assert.Equal(LocalizedText.Texts["offlinegathererror"], GameTest.Read("Canvas/OfflineManager/Content/Container/Text"));
             int online = DataStore.Instance.OnLine;
             GameTest.Tap("Canvas/OfflineManager/Content/Container/Cancel");
@@ -374,12 +354,12 @@ namespace Game.Tests
             PlayerLoop.StepSeconds(9.5f);
             Assert.Equal(0, server.Count("/set_online_status"));
             PlayerLoop.StepSeconds(1f);
-            WaitFor(() => d.Uid != "", "the uid from the first online status");
+            GameTest.WaitFor(() => d.Uid != "", "the uid from the first online status");
             GameServer.Player me = server.S.Players[d.Uid];
             Assert.NotNull(me.LastUptime);
 
             PlayerLoop.Pause(true);
-            WaitFor(() => server.Count("/set_online_status") == 2, "the online status on pause");
+            GameTest.WaitFor(() => server.Count("/set_online_status") == 2, "the online status on pause");
             Assert.Equal(me.Uid, server.Last("/set_online_status")["uid"]);
             PlayerLoop.Pause(false);
 
@@ -387,11 +367,11 @@ namespace Game.Tests
             PlayerLoop.Step();
             GameTest.Tap("Canvas/Dialog/Confirm/Container/Confirm");
             Assert.True(PlayerLoop.Quit);
-            WaitFor(() => server.Count("/set_online_status") == 3, "the online status on quit");
+            GameTest.WaitFor(() => server.Count("/set_online_status") == 3, "the online status on quit");
             Assert.Equal(0, server.Count("/Stat"));
 
             GameTest.Start(keepPrefs: true);
-            WaitFor(() => server.Count("/Stat") == 1, "the save pushed at start");
+            GameTest.WaitFor(() => server.Count("/Stat") == 1, "the save pushed at start");
             Assert.StartsWith("{\"uid\":\"" + me.Uid + "\"", server.S.Stats[me.Uid]);
             Assert.Single(server.S.Players);
         }

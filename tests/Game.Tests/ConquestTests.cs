@@ -61,7 +61,7 @@ namespace Game.Tests
         public void ASoldierUpgradeBoughtInTheConquestPanelRaisesTheLevelTheRecruitRowShows()
         {
             DataStore d = Village(0);
-            using (GameServer server = StartServer())
+            using (GameServer server = GameTest.StartServer())
             {
                 string melee2 = Content + "/Upgrade/melee2";
                 GameTest.Tap(melee2 + "/IncreaseButton Group/IncreaseButton");
@@ -292,24 +292,5 @@ namespace Game.Tests
             PlayerLoop.Step();
         }
 
-        /// <summary>The game's server stand-in on this machine (waits while another test run holds its ports).</summary>
-        static GameServer StartServer()
-        {
-            Environment.SetEnvironmentVariable("GAME_SERVER_HOST", "localhost");
-            for (int i = 0; ; i++)
-            {
-                GameServer server = new GameServer();
-                try
-                {
-                    server.Start();
-                    return server;
-                }
-                catch (System.IO.IOException) when (i < 120)
-                {
-                    server.Stop();
-                    System.Threading.Thread.Sleep(500);
-                }
-            }
-        }
     }
 }

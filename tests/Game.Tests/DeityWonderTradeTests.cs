@@ -30,7 +30,7 @@ namespace Game.Tests
             GameTest.OpenPanel(PanelType.Deity);
             Assert.False(GameTest.Get(Deity + "/Choices/deityFields").activeSelf);
 
-            using (StartServer())
+            using (GameTest.StartServer())
             {
                 BuyUpgrade(Deity + "/Deity", "deity");
                 Assert.True(GameTest.Get(Deity + "/Choices/deityFields").activeSelf);
@@ -62,7 +62,7 @@ namespace Game.Tests
 
             // Blessing: farmers +10% food.
             float farmers = d.Efficiency["farmers"];
-            using (StartServer())
+            using (GameTest.StartServer())
             {
                 BuyUpgrade(blessing, "blessing");
             }
@@ -102,7 +102,7 @@ namespace Game.Tests
             Assert.False(GameTest.Get(idols).activeSelf);
             Assert.True(GameTest.Get(Deity + "/Choices/deityBattle").activeSelf);
 
-            using (StartServer())
+            using (GameTest.StartServer())
             {
                 BuyUpgrade(Deity + "/Choices/deityBattle", "deityBattle");
             }
@@ -276,32 +276,12 @@ namespace Game.Tests
         {
             DataStore.Instance.Resources["gold"] = 1000f;
             GameTest.Tap(row + Button);
-            Until(() => DataStore.Instance.UpgradeTimer.ContainsKey(key), "the " + key + " timer to start");
+            GameTest.WaitFor(() => DataStore.Instance.UpgradeTimer.ContainsKey(key), "the " + key + " timer to start");
             GameTest.Tap(row + Button);
             PlayerLoop.Step(2);
             Assert.Equal(1, (int)DataStore.Instance.Upgrades[key]);
         }
 
-        // The game's server stand-in on this machine (starting an upgrade asks it first). Another
-        // test process may hold its port for a while.
-        static GameServer StartServer()
-        {
-            Environment.SetEnvironmentVariable("GAME_SERVER_HOST", "localhost");
-            for (int i = 0; ; i++)
-            {
-                GameServer server = new GameServer();
-                try
-                {
-                    server.Start();
-                    return server;
-                }
-                catch (System.IO.IOException) when (i < 120)
-                {
-                    server.Stop();
-                    System.Threading.Thread.Sleep(500);
-                }
-            }
-        }
 
         // Runs frames through the next game tick and the frame that delivers its topics.
         static void Tick()
@@ -309,18 +289,6 @@ namespace Game.Tests
             long online = DataStore.Instance.OnLine;
             GameTest.StepUntil(() => DataStore.Instance.OnLine > online, 60, "a game tick");
             PlayerLoop.Step(2);
-        }
-
-        // Steps frames until done holds, for at most 20 s of real time (a reply over HTTP).
-        static void Until(Func<bool> done, string what)
-        {
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            while (!done() && clock.Elapsed.TotalSeconds < 20)
-            {
-                PlayerLoop.Step();
-                System.Threading.Thread.Sleep(5);
-            }
-            Assert.True(done(), "Timed out waiting for " + what + ".");
         }
     }
 }

@@ -144,7 +144,7 @@ namespace Game.Tests
         [Fact]
         public void RecruitingSpendsFoodOneAtOnceOrABatchOnATimerThatGoldFinishesUpToTheHousingCap()
         {
-            using (StartServer())
+            using (GameTest.StartServer())
             {
                 StartPastTutorial();
                 Store.NewBuilding("tent", 11);
@@ -223,7 +223,7 @@ namespace Game.Tests
         [Fact]
         public void BuildingSpendsItsCostOneAtOnceOrABatchOnATimerThatGoldFinishes()
         {
-            using (StartServer())
+            using (GameTest.StartServer())
             {
                 StartPastTutorial();
                 // 12 housing: the amount selector shows from 10.
@@ -268,7 +268,7 @@ namespace Game.Tests
         [Fact]
         public void ResearchSpendsItsCostRunsItsTimerThatGoldFinishesAndAppliesItsEffect()
         {
-            using (StartServer())
+            using (GameTest.StartServer())
             {
                 StartPastTutorial();
                 Store.Resources["wood"] = 150f;
@@ -359,7 +359,7 @@ namespace Game.Tests
         [Fact]
         public void ATapWithTooLittleToPaySpendsNothingAndChangesNothing()
         {
-            using (StartServer())
+            using (GameTest.StartServer())
             {
                 StartPastTutorial();
                 Store.NewBuilding("tent", 5);
@@ -404,37 +404,11 @@ namespace Game.Tests
             Store.TutorialStep = 3;
         }
 
-        // The game's server stand-in: a batch or a research starts only once it has stored the tick.
-        // Waits while another test run holds its ports.
-        static GameServer StartServer()
-        {
-            Environment.SetEnvironmentVariable("GAME_SERVER_HOST", "localhost");
-            for (int i = 0; ; i++)
-            {
-                GameServer server = new GameServer();
-                try
-                {
-                    server.Start();
-                    return server;
-                }
-                catch (System.IO.IOException) when (i < 120)
-                {
-                    server.Stop();
-                    Thread.Sleep(500);
-                }
-            }
-        }
-
         // Frames of almost no game time while the server's answer arrives in real time, so no tick
         // runs before the test's own.
         static void UntilServerAnswers(Func<bool> done)
         {
-            for (int i = 0; i < 500 && !done(); i++)
-            {
-                Thread.Sleep(10);
-                PlayerLoop.Step(1, 0.0001f);
-            }
-            Assert.True(done(), "The server never answered.");
+            GameTest.WaitFor(done, "the server's answer", 0.0001f);
             PlayerLoop.Step(2, 0.0001f);
         }
 

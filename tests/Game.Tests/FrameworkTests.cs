@@ -246,7 +246,7 @@ namespace Game.Tests
             {
                 byte[] two = Frame("hello").Concat(Frame(new string('x', 300))).ToArray();
                 server.GetStream().Write(two, 0, two.Length);
-                GameTest.StepUntil(() => handler.Bodies.Count == 2, 90, "two messages");
+                GameTest.WaitFor(() => handler.Bodies.Count == 2, "two messages");
                 Assert.Equal(new[] { "hello", new string('x', 300) }, handler.Bodies);
 
                 net.SendTcp(Frame("ping"));
@@ -261,7 +261,7 @@ namespace Game.Tests
             net.Clear();
 
             net.InitTcpClient(host, port, handler);
-            GameTest.StepUntil(() => handler.Errors.Count > 0, 90, "the connect error");
+            GameTest.WaitFor(() => handler.Errors.Count > 0, "the connect error");
             Assert.Equal(new[] { YJNetError.ConnectError }, handler.Errors);
             Assert.False(net.HasConnected());
             net.Clear();
@@ -296,7 +296,7 @@ namespace Game.Tests
                 YJNetManager.Instance.SendHttp(prefix + "ping", new Dictionary<string, string> { { "X-Test", "yes" } }, form,
                     (www, args) => answered = www.text + args, "!");
 
-                GameTest.StepUntil(() => answered != null, 300, "the HTTP answer");
+                GameTest.WaitFor(() => answered != null, "the HTTP answer");
                 Assert.Equal("pong!", answered);
                 Assert.Equal("POST yes name=Stone+Valley", request);
             }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -116,6 +118,47 @@ namespace Game.Tests
             if (!done())
             {
                 throw new TimeoutException("Waited " + maxFrames + " frames for " + what + "." + ErrorSummary());
+            }
+        }
+
+        /// <summary>
+        /// Steps frames of frameTime game seconds, with real time between them for an answer from
+        /// the network, until done() holds; throws after 20 s of real time.
+        /// </summary>
+        public static void WaitFor(Func<bool> done, string what, float frameTime = 1f / 30f)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done())
+            {
+                if (watch.Elapsed.TotalSeconds > 20)
+                {
+                    throw new TimeoutException("Waited 20 s for " + what + "." + ErrorSummary());
+                }
+                Thread.Sleep(2);
+                PlayerLoop.Step(1, frameTime);
+            }
+        }
+
+        /// <summary>
+        /// The game's server stand-in on its usual ports of this machine, with the game's server
+        /// name pointed at it. Another test process may hold the ports for a while.
+        /// </summary>
+        public static GameServer StartServer()
+        {
+            Environment.SetEnvironmentVariable("GAME_SERVER_HOST", "localhost");
+            for (int i = 0; ; i++)
+            {
+                GameServer server = new GameServer();
+                try
+                {
+                    server.Start();
+                    return server;
+                }
+                catch (IOException) when (i < 120)
+                {
+                    server.Stop();
+                    Thread.Sleep(500);
+                }
             }
         }
 
