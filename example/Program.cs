@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The start: does the host's part and no more. It registers the scene builders, builds the first
@@ -13,5 +14,19 @@ public static class Program
         Scenes.Register();
         PlayerLoop.LoadScene(Scenes.LogoScene);
         PlayerLoop.Run();
+
+        // No renderer stands in here: the texts on the screen when the game quit are printed.
+        foreach (string canvas in new[] { "/LoadingCanvas", "/Canvas" })
+        {
+            GameObject root = GameObject.Find(canvas);
+            if (root == null)
+            {
+                continue;
+            }
+            foreach (Text text in root.transform.GetComponentsInChildren<Text>())
+            {
+                System.Console.WriteLine("[Screen] " + text.text);
+            }
+        }
     }
 }
