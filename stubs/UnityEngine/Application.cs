@@ -14,7 +14,11 @@ namespace UnityEngine
 
         public static event LogCallback logMessageReceived;
 
-        public static NetworkReachability internetReachability { get { return PlayerLoop.Reachability; } }
+        // The network is always there (the game's server is reached through GAME_SERVER_HOST).
+        public static NetworkReachability internetReachability
+        {
+            get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
+        }
 
         // The program's directory.
         public static string dataPath
@@ -105,7 +109,7 @@ namespace UnityEngine
         public static float time { get { return (float)gameTime; } }
         public static float deltaTime { get { return delta; } }
         public static float realtimeSinceStartup { get { return (float)realTime; } }
-        public static int frameCount { get; internal set; }
+        internal static int frameCount;
 
         public static float timeScale
         {

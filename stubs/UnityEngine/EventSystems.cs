@@ -6,7 +6,7 @@ namespace UnityEngine.EventSystems
     public abstract class UIBehaviour : MonoBehaviour
     {
         // Active and enabled, as Unity's UIBehaviour.IsActive.
-        public virtual bool IsActive()
+        internal bool IsActive()
         {
             return enabled && gameObject != null && gameObject.activeInHierarchy;
         }

@@ -83,20 +83,8 @@ namespace UnityEngine
             if (element != null)
             {
                 if (!Serialization.IsSimple(element)) return false;
-                if (value == null) return true;
-                var items = ((IEnumerable)value).Cast<object>().Select(v => Map(v, map)).ToList();
-                if (type.IsArray)
-                {
-                    Array array = Array.CreateInstance(element, items.Count);
-                    for (int i = 0; i < items.Count; i++) array.SetValue(items[i], i);
-                    result = array;
-                }
-                else
-                {
-                    var list = (IList)Activator.CreateInstance(type);
-                    foreach (object item in items) list.Add(item);
-                    result = list;
-                }
+                if (value != null)
+                    result = Serialization.Collection(type, element, ((IEnumerable)value).Cast<object>().Select(v => Map(v, map)).ToList());
                 return true;
             }
             if (!Serialization.IsSimple(type)) return false;
@@ -160,6 +148,20 @@ namespace UnityEngine
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return t.GetGenericArguments()[0];
             return null;
         }
+
+        // A new T[] or List<T> (type, of element T) holding items.
+        internal static object Collection(Type type, Type element, List<object> items)
+        {
+            if (type.IsArray)
+            {
+                Array array = Array.CreateInstance(element, items.Count);
+                for (int i = 0; i < items.Count; i++) array.SetValue(items[i], i);
+                return array;
+            }
+            var list = (IList)Activator.CreateInstance(type);
+            foreach (object item in items) list.Add(item);
+            return list;
+        }
     }
 
     // A field or property of an object by name (any access, inherited ones too).
@@ -180,14 +182,6 @@ namespace UnityEngine
         internal static PropertyInfo Property(Type type, string name)
         {
             return type.GetProperties(Flags).FirstOrDefault(p => p.Name == name && p.GetIndexParameters().Length == 0);
-        }
-
-        internal static object Get(object target, string name)
-        {
-            FieldInfo f = Field(target.GetType(), name);
-            if (f != null) return f.GetValue(target);
-            PropertyInfo p = Property(target.GetType(), name);
-            return p != null && p.CanRead ? p.GetValue(target) : null;
         }
     }
 }

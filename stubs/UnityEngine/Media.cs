@@ -35,12 +35,12 @@ namespace UnityEngine
     {
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 
+        // Nothing is animated here: the parameters are kept and can be read back.
         public void SetBool(string name, bool value)
         {
             bools[name] = value;
         }
 
-        // Real Unity API too; here it reads back what SetBool stored (false if never set).
         public bool GetBool(string name)
         {
             bool value;
@@ -123,7 +123,7 @@ namespace UnityEngine
         public float alpha
         {
             get { return m_Alpha; }
-            set { m_Alpha = Mathf.Clamp(value, 0f, 1f); }
+            set { m_Alpha = Mathf.Clamp01(value); }
         }
 
         // When false, the Selectables on this object and below do not react (see PlayerLoop.Tap).

@@ -66,8 +66,8 @@ namespace UnityEngine
 
         public string tag
         {
-            get { return owner.tag; }
-            set { owner.tag = value; }
+            get { return owner.tagName; }
+            set { owner.tagName = value; }
         }
 
         internal override string GetName() { return owner != null ? owner.name : base.GetName(); }
@@ -129,12 +129,6 @@ namespace UnityEngine
 
         public Transform transform { get { return tr; } }
 
-        internal string tag
-        {
-            get { return tagName; }
-            set { tagName = value; }
-        }
-
         public bool activeSelf { get { return activeSelfFlag; } }
 
         public bool activeInHierarchy
@@ -164,8 +158,7 @@ namespace UnityEngine
 
         public T GetComponent<T>()
         {
-            foreach (Component c in components)
-                if (c is T found && !c.destroyed) return found;
+            if (GetComponent(typeof(T)) is T found) return found;
             if (PlayerLoop.BlankAdds(this, typeof(T))) return (T)(object)AddComponent(typeof(T));
             return default(T);
         }

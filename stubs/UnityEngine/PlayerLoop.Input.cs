@@ -1,6 +1,5 @@
 // Stand-in for Unity's input event system (EventSystem, raycaster and ExecuteEvents): PlayerLoop.Tap
 // lets a try or a test tap an object the way a player's finger does.
-using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -27,14 +26,14 @@ namespace UnityEngine
                     continue;
                 var eventData = new PointerEventData { position = screenPos };
                 foreach (IPointerDownHandler h in Handlers<IPointerDownHandler>(target))
-                    Safely(() => h.OnPointerDown(eventData));
+                    Guard(() => h.OnPointerDown(eventData));
                 foreach (IPointerUpHandler h in Handlers<IPointerUpHandler>(target))
-                    Safely(() => h.OnPointerUp(eventData));
+                    Guard(() => h.OnPointerUp(eventData));
                 foreach (IPointerClickHandler h in Handlers<IPointerClickHandler>(target))
-                    Safely(() => h.OnPointerClick(eventData));
+                    Guard(() => h.OnPointerClick(eventData));
                 Button button = FindButton(target, false);
                 if (button != null)
-                    Safely(button.Press);
+                    Guard(button.Press);
                 return;
             }
             Debug.LogWarning("Tap: nothing on " + go.name + " or above it reacts to a tap");
@@ -63,18 +62,6 @@ namespace UnityEngine
                 if (!interactableOnly || b.IsInteractable())
                     return b;
             return null;
-        }
-
-        static void Safely(Action a)
-        {
-            try
-            {
-                a();
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
-            }
         }
     }
 }

@@ -35,8 +35,6 @@ namespace UnityEngine
 
         // ---- Host API ----
 
-        public static NetworkReachability Reachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-
         public static DateTime Now { get { return wallClock; } }
 
         public static bool Quit { get { return quitRequested; } }
@@ -82,7 +80,6 @@ namespace UnityEngine
             Time.frameCount = 0;
             Time.timeScale = 1f;
             wallClock = DateTime.Now;
-            Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             quitRequested = false;
             PlayerPrefs.Unload();
         }
@@ -421,7 +418,7 @@ namespace UnityEngine
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             var co = new Coroutine(owner, routine);
-            if (routine == null || owner.destroyed || !owner.gameObject.activeInHierarchy)
+            if (routine == null || !co.OwnerLive)
             {
                 if (routine != null)
                     Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
@@ -439,8 +436,8 @@ namespace UnityEngine
             foreach (Coroutine co in coroutines.ToArray())
             {
                 if (co.done || co.lastFrame == Time.frameCount || !co.Ready) continue;
-                if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) co.done = true;
-                else Resume(co);
+                if (co.OwnerLive) Resume(co);
+                else co.done = true;
             }
             coroutines.RemoveAll(co => co.done);
         }
@@ -451,7 +448,7 @@ namespace UnityEngine
             co.Advance();
             if (!co.done) return;
             foreach (Coroutine waiting in coroutines.ToArray())
-                if (!waiting.done && waiting.waitingOn == co && !waiting.owner.destroyed && waiting.owner.gameObject.activeInHierarchy)
+                if (!waiting.done && waiting.waitingOn == co && waiting.OwnerLive)
                     Resume(waiting);
         }
 
@@ -459,7 +456,7 @@ namespace UnityEngine
         static void StopDeadCoroutines()
         {
             foreach (Coroutine co in coroutines)
-                if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) co.done = true;
+                if (!co.OwnerLive) co.done = true;
         }
 
         // ---- Calls by name ----

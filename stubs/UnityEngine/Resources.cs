@@ -2,7 +2,6 @@
 // x.json / x.txt / x.bytes, or a prefab asset from x.prefab (the JSON view format of the contract),
 // built as a building batch and kept out of the world.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -63,11 +62,6 @@ namespace UnityEngine
             if (File.Exists(file + ".prefab")) return Prefab.Load(File.ReadAllText(file + ".prefab"), path);
             foreach (string ext in textExtensions)
                 if (File.Exists(file + ext)) return new TextAsset(name, File.ReadAllBytes(file + ext));
-            if (Path.HasExtension(path) && File.Exists(file))
-            {
-                if (Path.GetExtension(path) == ".prefab") return Prefab.Load(File.ReadAllText(file), path);
-                return new TextAsset(name, File.ReadAllBytes(file));
-            }
             return null;
         }
     }
@@ -151,7 +145,9 @@ namespace UnityEngine
         static void SetField(Component c, string name, JsonElement value, GameObject root)
         {
             FieldInfo f = Member.Field(c.GetType(), name);
-            if (Member.Get(c, name) is UnityEventBase evt)
+            PropertyInfo prop = f == null ? Member.Property(c.GetType(), name) : null;
+            object current = f != null ? f.GetValue(c) : prop != null && prop.CanRead ? prop.GetValue(c) : null;
+            if (current is UnityEventBase evt)
             {
                 foreach (JsonElement call in value.EnumerateArray()) AddListener(evt, call.GetString(), root);
                 return;
@@ -163,8 +159,7 @@ namespace UnityEngine
                 return;
             }
             // An engine component's state may sit behind a property (Text.text, Image.color...).
-            PropertyInfo prop = engine ? Member.Property(c.GetType(), name) : null;
-            if (prop != null && prop.CanWrite)
+            if (engine && prop != null && prop.CanWrite)
             {
                 prop.SetValue(c, Convert(value, prop.PropertyType, root));
                 return;
@@ -199,18 +194,7 @@ namespace UnityEngine
             if (value.ValueKind == JsonValueKind.Null) return type.IsValueType ? Activator.CreateInstance(type) : null;
             Type element = Serialization.ElementType(type);
             if (element != null)
-            {
-                var items = value.EnumerateArray().Select(v => Convert(v, element, root)).ToList();
-                if (type.IsArray)
-                {
-                    Array array = Array.CreateInstance(element, items.Count);
-                    for (int i = 0; i < items.Count; i++) array.SetValue(items[i], i);
-                    return array;
-                }
-                var list = (IList)Activator.CreateInstance(type);
-                foreach (object item in items) list.Add(item);
-                return list;
-            }
+                return Serialization.Collection(type, element, value.EnumerateArray().Select(v => Convert(v, element, root)).ToList());
             if (type == typeof(string)) return value.ValueKind == JsonValueKind.String ? value.GetString() : value.GetRawText();
             if (type == typeof(bool)) return value.GetBoolean();
             if (type.IsEnum)

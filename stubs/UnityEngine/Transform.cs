@@ -120,7 +120,12 @@ namespace UnityEngine
 
         // Path "A/B/C" through direct children by name, inactive ones included. On a blank object a
         // missing part is made as a blank child.
-        public Transform Find(string path)
+        public Transform Find(string path) { return Lookup(path, true); }
+
+        public Transform FindChild(string path) { return Find(path); }
+
+        // Like Find, but a missing part is made (on a blank object) only when makeBlank.
+        internal Transform Lookup(string path, bool makeBlank = false)
         {
             Transform t = this;
             foreach (string part in path.Split('/'))
@@ -129,25 +134,10 @@ namespace UnityEngine
                 Transform next = t.Child(part);
                 if (next == null)
                 {
-                    if (!t.owner.blank || t.destroyed) return null;
+                    if (!makeBlank || !t.owner.blank || t.destroyed) return null;
                     next = PlayerLoop.NewBlank(part, t).transform;
                 }
                 t = next;
-            }
-            return t;
-        }
-
-        public Transform FindChild(string path) { return Find(path); }
-
-        // Like Find but never creates anything.
-        internal Transform Lookup(string path)
-        {
-            Transform t = this;
-            foreach (string part in path.Split('/'))
-            {
-                if (part.Length == 0) continue;
-                t = t.Child(part);
-                if (t == null) return null;
             }
             return t;
         }
@@ -158,8 +148,6 @@ namespace UnityEngine
                 if (!c.destroyed && c.owner.name == childName) return c;
             return null;
         }
-
-        List<Transform> Siblings { get { return parentTransform != null ? parentTransform.children : null; } }
 
         public int GetSiblingIndex()
         {
@@ -175,9 +163,9 @@ namespace UnityEngine
                 PlayerLoop.roots.Insert(Mathf.Clamp(index, 0, PlayerLoop.roots.Count), owner);
                 return;
             }
-            List<Transform> list = Siblings;
+            List<Transform> list = parentTransform.children;
             list.Remove(this);
-            list.Insert(index < 0 ? 0 : index > list.Count ? list.Count : index, this);
+            list.Insert(Mathf.Clamp(index, 0, list.Count), this);
         }
 
         public void SetAsFirstSibling() { SetSiblingIndex(0); }

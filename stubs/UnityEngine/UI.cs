@@ -110,7 +110,7 @@ namespace UnityEngine.UI
         public float value
         {
             get { return m_Value; }
-            set { m_Value = Mathf.Clamp(value, 0f, 1f); }
+            set { m_Value = Mathf.Clamp01(value); }
         }
     }
 

@@ -35,20 +35,19 @@ namespace UnityEngine
         }
 
         // POST of the form's fields.
-        public WWW(string url, WWWForm form) : this(url, form.data,
-            new Dictionary<string, string> { { "Content-Type", FormContentType } })
+        public WWW(string url, WWWForm form) : this(url, form.data, null)
         {
         }
 
-        // POST of postData with these headers; GET when postData is null, as in Unity.
+        // POST of postData with these headers (a form's Content-Type unless they name one); GET when
+        // postData is null, as in Unity.
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
             string lower = (url ?? "").ToLowerInvariant();
-            if (lower.StartsWith("jar:"))
-                ReadJar(url);
-            else if (lower.StartsWith("file:"))
-                ReadFile(url);
+            bool jar = lower.StartsWith("jar:");
+            if (jar || lower.StartsWith("file:"))
+                ReadLocal(jar);
             else
                 Task.Run(() => SendAsync(postData, headers));
         }
@@ -138,48 +137,39 @@ namespace UnityEngine
             return builder.Uri.AbsoluteUri;
         }
 
-        // file:///path
-        void ReadFile(string fileUrl)
+        // file:///path, or jar:file:///path/to/archive!/entry/in/it when jar.
+        void ReadLocal(bool jar)
         {
             try
             {
-                resultBytes = File.ReadAllBytes(LocalPath(fileUrl));
+                resultBytes = jar ? ReadJar(url) : File.ReadAllBytes(LocalPath(url));
             }
             catch (Exception e)
             {
-                resultError = "Couldn't open file " + fileUrl + ": " + e.Message;
+                resultError = "Couldn't open file " + url + ": " + e.Message;
             }
             done = true;
         }
 
-        // jar:file:///path/to/archive!/entry/in/it
-        void ReadJar(string jarUrl)
+        static byte[] ReadJar(string jarUrl)
         {
-            try
+            string rest = jarUrl.Substring(4);
+            int sep = rest.IndexOf("!/", StringComparison.Ordinal);
+            if (sep < 0)
+                throw new FileNotFoundException("no !/ entry in the URL");
+            string entryName = rest.Substring(sep + 2);
+            using (ZipArchive zip = ZipFile.OpenRead(LocalPath(rest.Substring(0, sep))))
             {
-                string rest = jarUrl.Substring(4);
-                int sep = rest.IndexOf("!/", StringComparison.Ordinal);
-                if (sep < 0)
-                    throw new FileNotFoundException("no !/ entry in the URL");
-                string entryName = rest.Substring(sep + 2);
-                using (ZipArchive zip = ZipFile.OpenRead(LocalPath(rest.Substring(0, sep))))
+                ZipArchiveEntry entry = zip.GetEntry(entryName);
+                if (entry == null)
+                    throw new FileNotFoundException("no entry " + entryName);
+                using (Stream s = entry.Open())
+                using (var m = new MemoryStream())
                 {
-                    ZipArchiveEntry entry = zip.GetEntry(entryName);
-                    if (entry == null)
-                        throw new FileNotFoundException("no entry " + entryName);
-                    using (Stream s = entry.Open())
-                    using (var m = new MemoryStream())
-                    {
-                        s.CopyTo(m);
-                        resultBytes = m.ToArray();
-                    }
+                    s.CopyTo(m);
+                    return m.ToArray();
                 }
             }
-            catch (Exception e)
-            {
-                resultError = "Couldn't open file " + jarUrl + ": " + e.Message;
-            }
-            done = true;
         }
 
         static string LocalPath(string fileUrl)

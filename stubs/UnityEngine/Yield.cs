@@ -31,6 +31,12 @@ namespace UnityEngine
             stack.Push(routine);
         }
 
+        // Its owner is not destroyed and is active in the hierarchy.
+        internal bool OwnerLive
+        {
+            get { return !owner.destroyed && owner.gameObject.activeInHierarchy; }
+        }
+
         internal bool Ready
         {
             get
