@@ -75,8 +75,6 @@ public static class Scenes
     // Game scene.
     // ------------------------------------------------------------------------------------------
 
-    static readonly string[] goods = { "food", "wood", "stone", "skins", "herbs", "ore", "leather", "metal", "piety", "gold", "diamond" };
-
     public static void Game()
     {
         // The pools come first: SoundManager, the expressions and IncrementTextMaster look them up
@@ -265,7 +263,6 @@ public static class Scenes
         }
         At(population, "Unemployed").AddComponent<UnemployLabel>();
         At(population, "Happiness").AddComponent<HappinessLabel>();
-        At(population, "Tabs/Gather");
         At(population, "Tabs/Specialist").AddComponent<CareerTab>();
         AmountRow(population, AmountType.Population);
 
@@ -370,8 +367,6 @@ public static class Scenes
             At(logBar, "Log" + i).AddComponent<Text>();
         }
         LogBar bar = logBar.AddComponent<LogBar>();
-        bar.Space = 40f;
-        bar.MoveSpeed = 0.5f;
         bar.InitPos = -720f;
         bar.ShowPos = 20f;
         bar.HidePos = 720f;
@@ -434,18 +429,8 @@ public static class Scenes
         At(confirm, "Container/Cancel").AddComponent<Button>().onClick.AddListener(dialog.OnConfirmCancel);
         At(confirm, "Container/Close").AddComponent<Button>().onClick.AddListener(dialog.OnConfirmClose);
 
-        GameObject tutorial = At(canvas, "TutorialPanel");
-        At(tutorial, "Content/Container/Text");
-        At(tutorial, "Content/Container/Confirm1");
-        At(tutorial, "Content/Arrow");
-        At(tutorial, "Content").SetActive(false);
-        tutorial.AddComponent<TutorialPanel>();
-
-        GameObject offline = At(canvas, "OfflineManager");
-        At(offline, "Content/Loading/Text");
-        At(offline, "Content/Container/Text");
-        At(offline, "Content").SetActive(false);
-        offline.AddComponent<OfflineManager>();
+        Popup<TutorialPanel>(canvas, "TutorialPanel");
+        Popup<OfflineManager>(canvas, "OfflineManager");
     }
 
     static void Popup<T>(GameObject canvas, string name) where T : MonoBehaviour
@@ -463,8 +448,9 @@ public static class Scenes
 
     const int FlagCount = 6;
     const int ConquestCount = 12;
+    static readonly string[] goods = { "food", "wood", "stone", "skins", "herbs", "ore", "leather", "metal", "piety", "gold", "diamond" };
     static readonly string[] soldierTypes = { "melee", "range", "fly", "angle" };
-    static readonly Regex soldierUpgrade = new Regex("^(melee|range|fly|angle)[0-9]+$");
+    static readonly Regex soldierUpgrade = new Regex("^(" + string.Join("|", soldierTypes) + ")[0-9]+$");
 
     static void BuildSprites(Sprites sprites)
     {
@@ -512,9 +498,7 @@ public static class Scenes
 
     static IEnumerable<string> Rows(string table)
     {
-        if (YJDataManager.Instance == null) return new string[0];
-        var rows = YJDataManager.Instance.GetWholeTable(table);
-        return rows == null ? (IEnumerable<string>)new string[0] : rows.Keys;
+        return YJDataManager.Instance.GetWholeTable(table).Keys;
     }
 
     static string Cell(string table, string key, string column)

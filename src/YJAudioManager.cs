@@ -1,18 +1,7 @@
-using UnityEngine;
-
 /// <summary>
 /// Registered by YJEngine beside the other managers; the game plays its sounds through
 /// SoundManager, so nothing calls into it.
 /// </summary>
 public class YJAudioManager : YJManager {
-
-    public static YJAudioManager Instance { get; private set; }
-
-    protected override void Awake()
-    {
-        base.Awake();
-
-        Instance = this;
-    }
 
 }

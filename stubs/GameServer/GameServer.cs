@@ -44,11 +44,10 @@ public class GameServer : IDisposable
         public Dictionary<string, string> Form;
     }
 
-    public const int MaxMembers = 20;
-    public const long Week = 7 * 86400;
+    const int MaxMembers = 20;
+    const long Week = 7 * 86400;
 
-    public readonly int ClanPort, StatPort;
-    public Func<long> UnixNow = () => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+    readonly int ClanPort, StatPort;
     public readonly object Lock = new object();
     public readonly Dictionary<string, Player> Players = new Dictionary<string, Player>();
     public readonly Dictionary<string, Clan> Clans = new Dictionary<string, Clan>();
@@ -66,6 +65,8 @@ public class GameServer : IDisposable
         ClanPort = clanPort;
         StatPort = statPort;
     }
+
+    public long UnixNow() { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
 
     public string ClanUrl { get { return "http://127.0.0.1:" + ClanPort + "/"; } }
     public string StatUrl { get { return "http://127.0.0.1:" + StatPort + "/Stat"; } }
@@ -116,7 +117,7 @@ public class GameServer : IDisposable
         await ctx.Response.Body.WriteAsync(bytes, 0, bytes.Length);
     }
 
-    public static Dictionary<string, string> ParseForm(string text)
+    static Dictionary<string, string> ParseForm(string text)
     {
         Dictionary<string, string> form = new Dictionary<string, string>();
         foreach (string pair in text.Split('&'))
@@ -266,7 +267,7 @@ public class GameServer : IDisposable
 
     // ---- Weekly skull settlement ----
 
-    public static long WeekStart(long now)
+    static long WeekStart(long now)
     {
         long day = now / 86400;                 // 1970-01-01 was a Thursday; weeks start Monday 00:00 UTC
         return (day - (day + 3) % 7) * 86400;
@@ -285,22 +286,19 @@ public class GameServer : IDisposable
 
     // Ranks clans by their skulls, zeroes every member's skulls and flags each member for the
     // one-time need_to_reset_skull delivery. Clans without skulls get no rank (null).
-    public void Settle()
+    void Settle()
     {
-        lock (Lock)
+        int rank = 0;
+        foreach (Clan c in Clans.Values.OrderByDescending(SumSkulls).ThenBy(x => x.Order).ToList())
         {
-            int rank = 0;
-            foreach (Clan c in Clans.Values.OrderByDescending(SumSkulls).ThenBy(x => x.Order).ToList())
+            rank++;
+            c.LastRanking = SumSkulls(c) > 0 ? rank : (int?)null;
+            foreach (string uid in c.Members)
             {
-                rank++;
-                c.LastRanking = SumSkulls(c) > 0 ? rank : (int?)null;
-                foreach (string uid in c.Members)
-                {
-                    Player m = Players[uid];
-                    m.ResetPending = true;
-                    m.PendingRank = c.LastRanking;
-                    m.Skulls = 0;
-                }
+                Player m = Players[uid];
+                m.ResetPending = true;
+                m.PendingRank = c.LastRanking;
+                m.Skulls = 0;
             }
         }
     }
@@ -440,7 +438,7 @@ public class GameServer : IDisposable
         lock (Lock) return Players.TryGetValue(uid ?? "", out p) ? ClanOf(p) : null;
     }
 
-    public Clan ClanOf(Player p)
+    Clan ClanOf(Player p)
     {
         Clan c = null;
         if (p != null && p.ClanId != null) Clans.TryGetValue(p.ClanId, out c);

@@ -268,10 +268,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         private static string Decode(string stored)
         {
-            if (stored == null)
-            {
-                return null;
-            }
             try
             {
                 byte[] bytes = Convert.FromBase64String(stored);

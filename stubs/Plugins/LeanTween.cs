@@ -68,13 +68,9 @@ public class LeanTween : MonoBehaviour
     public static LTDescr textAlpha(RectTransform rectTransform, float to, float time)
     {
         Text text = rectTransform.GetComponent<Text>();
-        float from = text != null ? text.color.a : 1f;
+        float from = text.color.a;
         return Add(rectTransform.gameObject, time, k =>
         {
-            if (text == null)
-            {
-                return;
-            }
             Color c = text.color;
             c.a = from + (to - from) * k;
             text.color = c;

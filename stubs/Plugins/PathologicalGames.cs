@@ -56,7 +56,6 @@ namespace PathologicalGames
     {
         public string poolName = "";
 
-        private readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
         private readonly Dictionary<GameObject, List<Transform>> parked = new Dictionary<GameObject, List<Transform>>();
         private readonly Dictionary<Transform, GameObject> prefabOf = new Dictionary<Transform, GameObject>();
         private readonly Dictionary<Transform, int> spawnCount = new Dictionary<Transform, int>();
@@ -146,20 +145,14 @@ namespace PathologicalGames
             }
         }
 
+        // Resources.Load gives the same asset each time, so instances of a prefab share one key.
         private GameObject LoadPrefab(string prefabName)
         {
-            GameObject prefab;
-            if (prefabs.TryGetValue(prefabName, out prefab) && prefab != null)
-            {
-                return prefab;
-            }
-            prefab = Resources.Load("Pools/" + poolName + "/" + prefabName) as GameObject;
+            GameObject prefab = Resources.Load("Pools/" + poolName + "/" + prefabName) as GameObject;
             if (prefab == null)
             {
                 Debug.LogError("SpawnPool " + poolName + ": no prefab " + prefabName);
-                return null;
             }
-            prefabs[prefabName] = prefab;
             return prefab;
         }
 
