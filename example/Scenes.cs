@@ -203,20 +203,21 @@ public static class Scenes
         Stat<Stat_CivType>(stats, "CivType", "civtypelabel");
         Stat<Stat_Population>(stats, "Population", "totalpop").Key = "current";
         Stat<Stat_Resource>(stats, "Land", "totalland").Key = "land";
-        Stat<Stat_Happiness>(stats, "Happiness", "happiness");
+        Stat<Stat_Happiness>(stats, "Happiness", "happiness", true);
         Stat<Stat_ClickLevels>(stats, "ClickLevels", "clicklevellabel");
         Stat<Stat_Achievement>(stats, "Achievement", "achievementgetlabel");
         Stat<Stat_Online>(stats, "Online", "onlinetime");
         Stat<Stat_Offline>(stats, "Offline", "offlinetimelabel");
-        Stat<Stat_Clan>(stats, "Clan", "clan");
-        Stat<Stat_Deity>(stats, "Deity", "deity");
-        Stat<Stat_Trade>(stats, "Trade", "trade");
-        Stat<Stat_Wonder>(stats, "Wonder", "wonder");
+        Stat<Stat_Clan>(stats, "Clan", "clan", true);
+        Stat<Stat_Deity>(stats, "Deity", "deity", true);
+        Stat<Stat_Trade>(stats, "Trade", "trade", true);
+        Stat<Stat_Wonder>(stats, "Wonder", "wonder", true);
     }
 
-    static T Stat<T>(GameObject stats, string row, string caption) where T : MonoBehaviour
+    // A caption that has no colon of its own gets one appended.
+    static T Stat<T>(GameObject stats, string row, string caption, bool appendColon = false) where T : MonoBehaviour
     {
-        Label(At(stats, row + "/Label"), caption).AppendColon = true;
+        Label(At(stats, row + "/Label"), caption).AppendColon = appendColon;
         return At(stats, row + "/Value").AddComponent<T>();
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -169,6 +170,15 @@ namespace Game.Tests
             Func<string, Vector2> at = p => ((RectTransform)GameTest.Get(help + p).transform).anchoredPosition;
             Vector2 shown = at("Help");
             Assert.NotEqual(shown, at("Console"));
+            Assert.Equal("帮助", GameTest.Read(help + "Tabs/Help/Text"));
+            Assert.Equal("控制台", GameTest.Read(help + "Tabs/Console/Text"));
+            string[] keys = { LocalizedKeys.HELP_HOME, LocalizedKeys.HELP_POPULATION, LocalizedKeys.HELP_BUILDING, LocalizedKeys.HELP_UPGRADE,
+                LocalizedKeys.HELP_DEITY, LocalizedKeys.HELP_CONQUEST, LocalizedKeys.HELP_TRADE, LocalizedKeys.HELP_HELP,
+                LocalizedKeys.HELP_ACHIEVEMENT, LocalizedKeys.HELP_CLAN, LocalizedKeys.HELP_CLICKCAP, LocalizedKeys.HELP_RESOURCE_STATUS,
+                LocalizedKeys.HELP_TROPHY_AND_SKULLS, LocalizedKeys.HELP_SOLDIER, LocalizedKeys.HELP_MOB, LocalizedKeys.HELP_SICK,
+                LocalizedKeys.HELP_HAPPINESS, LocalizedKeys.HELP_RANK };
+            Assert.Equal(keys.Select(k => LocalizedText.Texts[k]),
+                GameTest.Get(help + "Help").GetComponentsInChildren<Text>(false).Select(t => t.text));
 
             GameTest.Tap(help + "Tabs/Console");
             Assert.Equal(shown, at("Console"));
@@ -213,6 +223,10 @@ namespace Game.Tests
             Assert.Equal(string.Format(LocalizedText.Texts["ge"], 1), GameTest.Read(stats + "Achievement/Value"));
             Assert.Equal(LocalizedText.Texts["normal"], GameTest.Read(stats + "Happiness/Value"));
             Assert.Equal(LocalizedText.Texts["nowonder"], GameTest.Read(stats + "Wonder/Value"));
+            // One colon per caption, whether the text has its own or the label appends it.
+            Assert.All(new[] { "CivName", "KingName", "CivType", "Population", "Land", "Happiness", "ClickLevels", "Achievement",
+                "Online", "Offline", "Clan", "Deity", "Trade", "Wonder" },
+                row => Assert.Single(GameTest.Read(stats + row + "/Label"), c => c == '：'));
 
             Assert.Equal("12.3k", GameTest.Read("Canvas/TopPanel/Goods/skins"));
             GameTest.OpenPanel(PanelType.Population);
