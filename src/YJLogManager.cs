@@ -77,6 +77,7 @@ public class YJLogManager : YJManager {
 
 	public void LogDebug(string log, string color)
 	{
+		Debug.Log (string.Format ("<color={0}>{1}</color>", color, log));
 	}
 
 	#endregion

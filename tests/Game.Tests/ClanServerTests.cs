@@ -93,6 +93,11 @@ namespace Game.Tests
             Assert.True(GameTest.Get(Clans + "/Creation").activeInHierarchy);
             // Name, skulls, trophies, members.
             Assert.Equal(new[] { "Alpha 6 15 3/20", "Beta 0 1 1/20" }, Rows(Clans + "/Creation/Join/RandomClans").OrderBy(r => r));
+            // Each server answer reaches the log in its colour.
+            lock (GameTest.Logs)
+            {
+                Assert.Contains(GameTest.Logs, e => e.Type == LogType.Log && e.Message.StartsWith("<color=yellow>{") && e.Message.Contains("Beta") && e.Message.EndsWith("</color>"));
+            }
 
             server.Join(me, alpha);
             GameTest.Start(keepPrefs: true);
