@@ -65,7 +65,7 @@ namespace Game.Tests
             {
                 string melee2 = Content + "/Upgrade/melee2";
                 GameTest.Tap(melee2 + "/IncreaseButton Group/IncreaseButton");
-                GameTest.StepUntil(() => d.UpgradeTimer.ContainsKey("melee2"), 300, "the server to let the upgrade start");
+                GameTest.WaitFor(() => d.UpgradeTimer.ContainsKey("melee2"), "the server to let the upgrade start");
                 Assert.Equal(50f, (float)d.Resources["food"]);
 
                 GameTest.StepUntil(() => !GameTest.Get(melee2).activeSelf, 35 * 30, "melee2 to finish");
