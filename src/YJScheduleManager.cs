@@ -49,13 +49,15 @@ public class YJScheduleManager : YJManager {
             dealedFrame++;
         }
         int frameNow = dealedFrame;
-        int count = frameSchedules.Count;
+        // Due entries run in the order they were scheduled, from a copy, so a callback may add,
+        // remove or clear schedules; one removed meanwhile no longer runs.
+        YJFrameSchedule[] schedules = frameSchedules.ToArray();
 
         // 此处如果改成迭代处理，那么调度的回调函数中如果还有调度行为，则会因为陷入逻辑而无法执行
-        for (int i = count - 1; i >= 0; i--)
+        for (int i = 0; i < schedules.Length; i++)
         {
-            YJFrameSchedule frameSchedule = frameSchedules[i];
-            if (frameSchedule.InvokeFrame > frameNow)
+            YJFrameSchedule frameSchedule = schedules[i];
+            if (frameSchedule.InvokeFrame > frameNow || !frameSchedules.Contains(frameSchedule))
             {
                 continue;
             }
@@ -72,7 +74,7 @@ public class YJScheduleManager : YJManager {
                 }
             }
 
-            frameSchedules.RemoveAt(i);
+            frameSchedules.Remove(frameSchedule);
         }
     }
 
@@ -81,13 +83,13 @@ public class YJScheduleManager : YJManager {
         // Scaled game time, so time schedules also stall while paused.
         dealedTime = Time.time;
         float dTimeNow = dealedTime;
-        int count = timeSchedules.Count;
+        YJTimeSchedule[] schedules = timeSchedules.ToArray();
 
         // 此处如果改成迭代处理，那么调度的回调函数中如果还有调度行为，则会因为陷入逻辑而无法执行
-        for (int i = count - 1; i >= 0; i--)
+        for (int i = 0; i < schedules.Length; i++)
         {
-            YJTimeSchedule timeSchedule = timeSchedules[i];
-            if (timeSchedule.InvokeTime > dTimeNow)
+            YJTimeSchedule timeSchedule = schedules[i];
+            if (timeSchedule.InvokeTime > dTimeNow || !timeSchedules.Contains(timeSchedule))
             {
                 continue;
             }
@@ -104,7 +106,7 @@ public class YJScheduleManager : YJManager {
                 }
             }
 
-            timeSchedules.RemoveAt(i);
+            timeSchedules.Remove(timeSchedule);
         }
     }
 

@@ -50,8 +50,8 @@ public class YJTopicManager:YJManager {
     }
 
     /// <summary>
-    /// Deferred one scheduled frame, so a handler may unsubscribe itself while it is being called.
-    /// A Publish issued in the same frame is delivered after the removal and misses this handler.
+    /// Deferred one scheduled frame, so a handler may unsubscribe itself while it is being called,
+    /// and a Publish issued just before still reaches this handler.
     /// </summary>
     public void Unsubscribe(string topic, Action<object> handler)
     {
@@ -71,7 +71,8 @@ public class YJTopicManager:YJManager {
         YJScheduleManager.Instance.RunAfterFrame(1, (object o) =>
         {
             var handlers = EnsureGetHandlers(topic);
-            foreach (var handler in handlers)
+            // A copy, so a handler may subscribe while the topic is delivered.
+            foreach (var handler in handlers.ToArray())
             {
                 try
                 {

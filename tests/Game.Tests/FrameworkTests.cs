@@ -46,6 +46,17 @@ namespace Game.Tests
             schedules.ClearAllSchedules();
             PlayerLoop.StepSeconds(0.5f);
             Assert.Equal(2, fired.Count);
+
+            // Due ones run in the order they were set, each once; one that a callback removes or
+            // clears meanwhile does not run.
+            YJFrameSchedule dropped = null;
+            schedules.RunAfterFrame(1, o => { fired.Add("a"); schedules.RemoveFrameSchedule(dropped); });
+            dropped = schedules.RunAfterFrame(1, o => fired.Add("dropped"));
+            schedules.RunAfterFrame(1, o => fired.Add("b"));
+            schedules.RunAfterTime(0.1f, o => { fired.Add("c"); schedules.ClearAllSchedules(); });
+            schedules.RunAfterTime(0.1f, o => fired.Add("cleared"));
+            PlayerLoop.StepSeconds(0.5f);
+            Assert.Equal(new object[] { "frame", "time", "a", "b", "c" }, fired);
         }
 
         [Fact]
@@ -80,6 +91,15 @@ namespace Game.Tests
             topics.Publish("other.topic", 4);
             PlayerLoop.Step(2);
             Assert.Equal(2, got.Count);
+
+            // A publish just before an unsubscribe still arrives, and a handler that subscribes
+            // during the delivery leaves the rest of it whole.
+            topics.Subscribe("late.topic", o => topics.Subscribe("late.topic", handler));
+            topics.Subscribe("late.topic", handler);
+            topics.Publish("late.topic", 5);
+            topics.Unsubscribe("late.topic", handler);
+            PlayerLoop.Step(2);
+            Assert.Equal(new object[] { 1, "once1", 5 }, got);
         }
 
         [Fact]
