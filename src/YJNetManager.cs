@@ -236,7 +236,11 @@ public class YJNetManager : YJManager {
 			Socket client = (Socket)ar.AsyncState;
 			client.EndConnect (ar);
 		} catch (Exception) {
-			errorCode = YJNetError.ConnectError;
+			// A socket that Clear closed while it was connecting fails here too; only the
+			// current one reports.
+			if (ar.AsyncState == clientSocket) {
+				errorCode = YJNetError.ConnectError;
+			}
 		}
 	}
 

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
@@ -285,6 +286,35 @@ namespace Game.Tests
             Assert.Equal(new[] { YJNetError.ConnectError }, handler.Errors);
             Assert.False(net.HasConnected());
             net.Clear();
+
+            // A connect still pending (the server's queue is full) when Clear closes it leaves
+            // the next connection alone.
+            var busy = new TcpListener(IPAddress.Loopback, 0);
+            busy.Start(1);
+            int busyPort = ((IPEndPoint)busy.LocalEndpoint).Port;
+            var queued = new List<Socket>();
+            for (int i = 0; i < 4; i++)
+            {
+                queued.Add(new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp));
+                queued[i].BeginConnect(host, busyPort, null, null);
+            }
+            Thread.Sleep(200);
+            net.InitTcpClient(host, busyPort, handler);
+            Thread.Sleep(200);
+            Assert.False(net.HasConnected());
+            net.Clear();
+            listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            net.InitTcpClient(host, ((IPEndPoint)listener.LocalEndpoint).Port, handler);
+            GameTest.WaitFor(() => net.HasConnected(), "the new connection");
+            Thread.Sleep(200);
+            PlayerLoop.Step();
+            Assert.Single(handler.Errors);
+            Assert.True(net.HasConnected());
+            net.Clear();
+            listener.Stop();
+            busy.Stop();
+            queued.ForEach(s => s.Close());
         }
 
         [Fact]
