@@ -2057,9 +2057,6 @@ public class SensitiveWord
         list.Add("政治反对派");
         list.Add("章孝嚴");
         list.Add("能樣");
-        // A single very common character. Any text containing it returns true, which also makes
-        // every entry that contains it, such as "日你" and "日本鬼子", redundant for the result.
-        list.Add("日");
         list.Add("反日");
         list.Add("看下");
         list.Add("法西斯");

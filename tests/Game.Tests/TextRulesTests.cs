@@ -16,6 +16,8 @@ namespace Game.Tests
         {
             Assert.True(SensitiveWord.Test("my fuck clan"));
             Assert.False(SensitiveWord.Test("Stone Valley"));
+            // A common character alone bans nothing: "日出之城" (City of the Sunrise).
+            Assert.False(SensitiveWord.Test("日出之城"));
         }
 
         [Fact]
