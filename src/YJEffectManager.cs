@@ -59,7 +59,7 @@ public class YJEffectManager : YJManager {
 		// to center the effect on the parent.
 		obj.transform.SetParent (parent);
 		obj.transform.localPosition = Vector3.zero;
-		obj.transform.eulerAngles = Vector3.zero;
+		obj.transform.localEulerAngles = Vector3.zero;
 		obj.transform.localScale = Vector3.one;
         //如存在时间限制 则执行
 		if (duration > 0) {

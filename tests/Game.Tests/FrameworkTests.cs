@@ -169,12 +169,14 @@ namespace Game.Tests
             spot.position = new Vector3(3f, 4f, 0f);
             Transform parent = new GameObject("Parent").transform;
             parent.position = new Vector3(10f, 0f, 0f);
+            parent.localEulerAngles = new Vector3(0f, 0f, 30f);
 
             GameObject atSpot = effects.CreateToLocation(spot, Spark, 1f);
             GameObject onParent = effects.CreateToParent(parent, Spark, 2f);
             Assert.Equal(spot.position, atSpot.transform.position);
             Assert.Same(parent, onParent.transform.parent);
             Assert.Equal(parent.position, onParent.transform.position);
+            Assert.Equal(Vector3.zero, onParent.transform.localEulerAngles);
             Assert.Null(effects.CreateToLocation(spot, "TestEffects/Missing.prefab"));
             PlayerLoop.StepSeconds(1.1f);
             Assert.True(atSpot == null);
