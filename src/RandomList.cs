@@ -5,13 +5,14 @@ using System;
 
 public static class RandomList
 {
+    static System.Random rng = new System.Random();
+
     /// <summary>
-    /// An in-place Fisher–Yates shuffle. Lists with 0 or 1 items stay unchanged. Each call makes a
-    /// new clock-seeded Random.
+    /// An in-place Fisher–Yates shuffle. Lists with 0 or 1 items stay unchanged. Every call draws
+    /// from the one Random, so two shuffles in the same clock tick differ.
     /// </summary>
     public static void Shuffle<T>(this IList<T> list)
     {
-        System.Random rng = new System.Random();
         int n = list.Count;
         while (n > 1)
         {

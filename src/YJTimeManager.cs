@@ -25,7 +25,7 @@ public class YJTimeManager : YJManager {
         Instance = this;
 
         // Local clock guess until the first sync replaces it.
-        serverTime = (DateTime.Now - new DateTime(1970, 1, 1)).TotalSeconds;
+        serverTime = (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
         lastSyncTime = Time.realtimeSinceStartup;
     }
 
