@@ -556,13 +556,13 @@ public class GameMaster : MonoBehaviour
         }
 
         DataStore.Instance.HumanCounter++;
-        // A timer advances one unit each TimePerUnit seconds. HumanCounter is reduced by the tick
-        // count, not by tick × TimePerUnit.
+        // A timer advances one unit each TimePerUnit seconds; HumanCounter keeps the seconds left
+        // over.
         var timeTick = DataStore.Instance.HumanCounter / (float)DataStore.Instance.TimePerUnit;
         if (timeTick >= 1)
         {
             var tick = Mathf.FloorToInt(timeTick);
-            DataStore.Instance.HumanCounter -= tick;
+            DataStore.Instance.HumanCounter -= tick * DataStore.Instance.TimePerUnit;
 
             DataStore.Instance.HumanTimerUpdate(tick);
         }
@@ -585,7 +585,7 @@ public class GameMaster : MonoBehaviour
             if (timeTick >= 1)
             {
                 var tick = Mathf.FloorToInt(timeTick);
-                DataStore.Instance.BuildingCounter[kvp.Key] -= tick;
+                DataStore.Instance.BuildingCounter[kvp.Key] -= tick * DataStore.Instance.TimePerUnit;
 
                 DataStore.Instance.BuildingTimerUpdate(kvp.Key, tick);
             }
@@ -905,7 +905,7 @@ public class GameMaster : MonoBehaviour
             if (timeTick >= 1)
             {
                 var tick = Mathf.FloorToInt(timeTick);
-                DataStore.Instance.BuildingCounter[kvp.Key] -= tick;
+                DataStore.Instance.BuildingCounter[kvp.Key] -= tick * DataStore.Instance.TimePerUnit;
 
                 DataStore.Instance.BuildingTimerUpdate(kvp.Key, tick);
             }
@@ -924,7 +924,7 @@ public class GameMaster : MonoBehaviour
         if (timeTick >= 1)
         {
             var tick = Mathf.FloorToInt(timeTick);
-            DataStore.Instance.HumanCounter -= tick;
+            DataStore.Instance.HumanCounter -= tick * DataStore.Instance.TimePerUnit;
 
             DataStore.Instance.HumanTimerUpdate(tick);
         }

@@ -350,7 +350,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void OnlineStatusGoesEveryTenTicksOnPauseAndQuitAndTheSaveIsPushedAtStartWithAUid()
+        public void OnlineStatusGoesEveryTenTicksOnPauseAndQuitAResumeCreditsTheTimeAwayAndTheSaveIsPushedAtStart()
         {
             using Server server = new Server();
             GameTest.Start();
@@ -363,10 +363,21 @@ namespace Game.Tests
             GameServer.Player me = server.S.Players[d.Uid];
             Assert.NotNull(me.LastUptime);
 
+            // Timers of 600 s a unit: back after 1200 s away, two of each come at once, then none
+            // on the next tick.
+            d.TutorialStep = 3;
+            d.TimePerUnit = 600f;
+            d.NewHumanTimer(5);
+            d.NewBuildingTimer("tent", 5);
             PlayerLoop.Pause(true);
             GameTest.WaitFor(() => server.Count("/set_online_status") == 2, "the online status on pause");
             Assert.Equal(me.Uid, server.Last("/set_online_status")["uid"]);
+            me.LastUptime -= 1200;
             PlayerLoop.Pause(false);
+            GameTest.WaitFor(() => server.Count("/get_server_time") == 1 && !GameTest.Get("Canvas/OfflineManager/Content").activeSelf, "the offline earnings");
+            PlayerLoop.StepSeconds(1f);
+            Assert.Equal(2f, (float)d.Population["unemployed"]);
+            Assert.Equal(2f, (float)d.Buildings["tent"]);
 
             PlayerLoop.PressKey(KeyCode.Escape);
             PlayerLoop.Step();

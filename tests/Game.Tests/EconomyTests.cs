@@ -185,6 +185,12 @@ namespace Game.Tests
                 GameTest.Tap(create + Plus);
                 PlayerLoop.Step();
                 Assert.Equal(Unemployed(11), GameTest.Read(Top + "Population/Unemployed"));
+
+                // At 2 s a unit, four ticks bring two.
+                Store.TimePerUnit = 2f;
+                Store.NewHumanTimer(5);
+                Ticks(4);
+                Assert.Equal(Unemployed(13), GameTest.Read(Top + "Population/Unemployed"));
             }
         }
 
@@ -262,6 +268,12 @@ namespace Game.Tests
                 Assert.Equal("9", GameTest.Read(Top + "Resources/gold"));
                 Assert.Equal(23f, (float)Store.Caps["cap"]);
                 Assert.Contains(string.Format(LocalizedText.Texts["buildingcompleted"], 10, "帐篷"), GameMaster.Instance.LogString);
+
+                // At 2 s a unit, four ticks raise two.
+                Store.TimePerUnit = 2f;
+                Store.NewBuildingTimer("tent", 5);
+                Ticks(4);
+                Assert.Equal("13", GameTest.Read(tent + "/Texts/Amount2"));
             }
         }
 
