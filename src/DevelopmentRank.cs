@@ -64,7 +64,16 @@ public class DevelopmentRank : MonoBehaviour
 
 		RankPanel.Instance.myDevelopmentRankItem.Apply (myData);
 
-		// New data always resets the view to page 1.
+		// New data always resets the view to page 1, from where Next is usable again.
+		right.interactable = true;
+
+		var texts = right.GetComponentsInChildren<Text>();
+
+		foreach(var text in texts)
+		{
+			text.color = Color.white;
+		}
+
 		SwitchPage (1);
 	}
 
@@ -100,8 +109,8 @@ public class DevelopmentRank : MonoBehaviour
 
 	public void OnRight()
 	{
-		// Page count rounds up at 10 per page: 25 entries make 3 pages. This matches the paging in
-		// SwitchPage only while there are 10 rows.
+		// Page count rounds up at 10 per page: 25 entries make 3 pages, and an empty list has its
+		// one blank page. This matches the paging in SwitchPage only while there are 10 rows.
 		var maxPage = datas.Count / 10;
 
 		if(datas.Count % 10 > 0)
@@ -113,7 +122,7 @@ public class DevelopmentRank : MonoBehaviour
 
 		if(currentPage >= maxPage)
 		{
-			currentPage = maxPage;
+			currentPage = Mathf.Max (maxPage, 1);
 
 			right.interactable = false;
 

@@ -46,13 +46,17 @@ public class TrophiesRank : MonoBehaviour {
     }
 
     /// <summary>
-    /// Every new dataset resets to page 1. The arrow buttons' states are not reset here.
+    /// Every new dataset resets to page 1, from where Next is usable again.
     /// </summary>
     public void Apply(WorldRankData data) {
         datas = data.WorldTrophyRankItemDatas;
         myData = data.MyWorldTrophyRankItemData;
 
         RankPanel.Instance.myWorldTrophyRankItem.Apply(myData);
+        right.interactable = true;
+        foreach (var text in right.GetComponentsInChildren<Text>()) {
+            text.color = Color.white;
+        }
         SwitchPage(1);
     }
 
@@ -77,14 +81,14 @@ public class TrophiesRank : MonoBehaviour {
 
     public void OnRight() {
         // Ceiling division with a hardcoded page size of 10. For example, 25 entries gives 2 + 1 =
-        // 3 pages.
+        // 3 pages. An empty list still has its one blank page.
         var maxPage = datas.Count / 10;
         if (datas.Count % 10 != 0) {
             maxPage += 1;
         }
         currentPage++;
         if (currentPage >= maxPage) {
-            currentPage = maxPage;
+            currentPage = Mathf.Max(maxPage, 1);
             right.interactable = false;
             foreach (var text in right.GetComponentsInChildren<Text>()) {
                 text.color = Color.grey;

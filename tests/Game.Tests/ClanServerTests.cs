@@ -277,6 +277,8 @@ namespace Game.Tests
             using Server server = new Server();
             for (int i = 0; i < 14; i++) server.S.AddPlayer("p" + i, "King" + i, cups: i * 10, career: 1 + i % 5);
             GameTest.Start();
+            // Known to the server, so the online status sent every ten ticks brings no new uid.
+            Known(server, "Rome");
             GameTest.Tap("Canvas/PanelSwitcher/Rank");
             GameTest.WaitFor(() => GameTest.Find(Ranks) != null && !GameTest.Get("Canvas/RankPanel/Loading").activeSelf, "the rank screen");
             Assert.True(GameTest.Get(Ranks + "/FirstTime").activeInHierarchy);
@@ -311,6 +313,27 @@ namespace Game.Tests
             Assert.StartsWith("1 King4 " + LocalizedText.Texts["civtype5"], Rows(Ranks + "/Rank/Development/RankItems")[0]);
             GameTest.Tap(Ranks + "/Rank/Development/Next");
             Assert.Equal(5, Rows(Ranks + "/Rank/Development/RankItems").Count);
+
+            // From the last pages, a refresh starts both lists again at page 1 with Next usable.
+            GameTest.Tap(Ranks + "/Rank/Trophy/Next");
+            int asked = server.Count("/on_click_personal_rank_button");
+            GameTest.Tap(Ranks + "/Rank/Development/Refresh");
+            GameTest.WaitFor(() => server.Count("/on_click_personal_rank_button") > asked && GameTest.Get(Ranks + "/Rank").activeInHierarchy
+                && !GameTest.Get("Canvas/RankPanel/Loading").activeSelf, "the refreshed ranks");
+            GameTest.Tap(Ranks + "/Rank/Trophy/Next");
+            GameTest.Tap(Ranks + "/Rank/Development/Next");
+            Assert.Equal(5, Rows(Ranks + "/Rank/Trophy/RankItems").Count);
+            Assert.Equal(5, Rows(Ranks + "/Rank/Development/RankItems").Count);
+
+            // An empty ranking has one blank page, and Next stays on it.
+            var empty = new WorldRankData { WorldTrophyRankItemDatas = new List<WorldTrophyRankItemData>(), DevelopmentRankItemDatas = new List<DevelopmentRankItemData>() };
+            GameTest.Get(Ranks + "/Rank/Trophy").GetComponent<TrophiesRank>().Apply(empty);
+            GameTest.Get(Ranks + "/Rank/Development").GetComponent<DevelopmentRank>().Apply(empty);
+            GameTest.Tap(Ranks + "/Rank/Trophy/Next");
+            GameTest.Tap(Ranks + "/Rank/Development/Next");
+            Assert.Empty(Rows(Ranks + "/Rank/Trophy/RankItems"));
+            Assert.Empty(Rows(Ranks + "/Rank/Development/RankItems"));
+            Assert.Empty(GameTest.Errors());
         }
 
         [Fact]
