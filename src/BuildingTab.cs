@@ -23,6 +23,11 @@ public class BuildingTab : MonoBehaviour
         DetermineState(null);
     }
 
+    void OnDestroy()
+    {
+        YJTopicManager.Instance.Unsubscribe("upgradecompleted", DetermineState);
+    }
+
     void DetermineState(object obj)
     {
         switch (Type) {

@@ -13,6 +13,11 @@ public class ExchangeButton : MonoBehaviour {
     DetermineState(null);
   }
 
+  void OnDestroy() {
+    YJTopicManager.Instance.Unsubscribe("gametick", DetermineState);
+    YJTopicManager.Instance.Unsubscribe("resourcemanualchanged", DetermineState);
+  }
+
   void DetermineState(object obj) {
   }
 

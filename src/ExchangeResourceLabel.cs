@@ -10,6 +10,10 @@ public class ExchangeResourceLabel : MonoBehaviour {
     DetermineState(null);
   }
 
+  void OnDestroy() {
+    YJTopicManager.Instance.Unsubscribe("ontradeupdated", DetermineState);
+  }
+
   void DetermineState(object obj) {
     // Updates only on ontradeupdated, so it can lag other changes to ExchangeAmount.
     text.text = string.Format("+{0}", DataStore.Instance.ExchangeAmount);

@@ -274,6 +274,15 @@ namespace Game.Tests
                 Store.NewBuildingTimer("tent", 5);
                 Ticks(4);
                 Assert.Equal("13", GameTest.Read(tent + "/Texts/Amount2"));
+
+                // Masonry shows the tabs; one destroyed before, as on leaving the scene, stays out.
+                GameObject house = GameTest.Get(Top + "Buildings/Tabs/House");
+                UnityEngine.Object.Destroy(house);
+                PlayerLoop.Step();
+                Store.NewUpgradeTimer("masonry", 1);
+                Ticks(1);
+                Assert.True(GameTest.Get(Top + "Buildings/Tabs/Warehouse").activeSelf);
+                Assert.False(house.activeSelf);
             }
         }
 
