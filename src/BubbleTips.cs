@@ -45,8 +45,9 @@ public class BubbleTips: YJPanel {
 
         LeanTween.textAlpha(tx.rectTransform, 0, SHOW_TIME)
             .setOnComplete(() => {
-                // After the fade ends, later tips no longer shift this one.
+                // After the fade ends, later tips no longer shift this one, and it is gone.
                 texts.Remove(tx.rectTransform);
+                Destroy(obj);
             });
     }
 

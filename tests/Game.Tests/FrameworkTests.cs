@@ -8,6 +8,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -395,6 +396,26 @@ namespace Game.Tests
             var go = new GameObject(name);
             go.transform.SetParent(parent, false);
             return go.AddComponent<YJUIEventSender>();
+        }
+
+        [Fact]
+        public void ABubbleTipShowsItsMessageFadesAndIsGoneAfterItsTime()
+        {
+            GameTest.Start();
+            PlayerLoop.Build(() =>
+            {
+                GameObject template = new GameObject("Template");
+                template.AddComponent<Text>();
+                template.transform.SetParent(new GameObject("BubbleTips").AddComponent<BubbleTips>().transform, false);
+                template.SetActive(false);
+            });
+
+            BubbleTips.S2CBubbleTips(new List<object> { "Saved" });
+            Text tip = GameTest.Label("BubbleTips/Template(Clone)");
+            Assert.Equal("Saved", tip.text);
+            Assert.True(tip.gameObject.activeInHierarchy);
+            PlayerLoop.StepSeconds(BubbleTips.SHOW_TIME + 0.1f);
+            Assert.True(tip == null, "A faded tip stays in the scene.");
         }
 
         [Fact]
