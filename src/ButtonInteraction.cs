@@ -51,7 +51,7 @@ public class ButtonInteraction : MonoBehaviour, IPointerDownHandler, IPointerUpH
             downing = true;
         }
         // The timer restarts at zero for each new press and gains one frame's deltaTime per call.
-        // For example, 0.016 / 0.1 moves 16% of the way.
+        // For example, 0.016 / 0.1 moves 16% of the way in the first frame.
         timer += Time.deltaTime;
         if (ScaleTarget != null)
         {
@@ -74,6 +74,17 @@ public class ButtonInteraction : MonoBehaviour, IPointerDownHandler, IPointerUpH
             {
                 ColorTarget.color = Color.Lerp(originColor, DownColor, timer / FadeDuration);
             }
+        }
+    }
+
+    /// <summary>
+    /// Pointer-down comes once per press, so while the press is held the fade goes on each frame.
+    /// </summary>
+    void Update()
+    {
+        if (downing)
+        {
+            OnPointerDown(null);
         }
     }
 

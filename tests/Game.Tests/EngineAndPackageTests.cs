@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -7,8 +8,8 @@ namespace Game.Tests
 {
     /// <summary>
     /// What the engine and package stand-ins give the game, seen through the game's own code: the
-    /// sound button, typing a name, the amount selector, the ad service, the save game, the speed
-    /// hack check, the building figures and the log ticker.
+    /// sound button, typing a name, a held button's pressed look, the amount selector, the ad
+    /// service, the save game, the speed hack check, the building figures and the log ticker.
     /// </summary>
     public class EngineAndPackageTests
     {
@@ -47,6 +48,31 @@ namespace Game.Tests
             name.text = "";
             name.Type("王国王国王国王国王国");
             Assert.Equal("王国王国王国王国", name.text);
+        }
+
+        [Fact]
+        public void AHeldButtonFadesToItsPressedLookAndComesBackOnRelease()
+        {
+            GameTest.Start();
+            ButtonInteraction press = null;
+            PlayerLoop.Build(() =>
+            {
+                GameObject go = new GameObject("Press");
+                go.AddComponent<Button>();
+                press = go.AddComponent<ButtonInteraction>();
+            });
+            press.DownScale = new Vector3(0.9f, 0.9f, 0.9f);
+            press.DownColor = Color.grey;
+            press.FadeDuration = 0.1f;
+
+            // As the event system does: one pointer-down when the finger lands, held for 0.2 s.
+            press.OnPointerDown(new PointerEventData());
+            PlayerLoop.StepSeconds(0.2f);
+            Assert.Equal(press.DownScale, press.ScaleTarget.localScale);
+            Assert.Equal(Color.grey, press.ColorTarget.color);
+            press.OnPointerUp(new PointerEventData());
+            PlayerLoop.Step();
+            Assert.Equal(Vector3.one, press.ScaleTarget.localScale);
         }
 
         [Fact]
