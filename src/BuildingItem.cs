@@ -196,9 +196,8 @@ public class BuildingItem : MonoBehaviour
             // example, 3 units × 10 s × 0.5 gives 15 gold.
             speedupPrice = Mathf.CeilToInt(DataStore.Instance.BuildingTimer[Key]["timercurrentcount"] *
                 DataStore.Instance.TimePerUnit * DataStore.Instance.GoldPerSecond);
-            // Red when gold is short; an exactly equal balance is shown red as well, because the
-            // test is strict.
-            increasePrise.text = speedupPrice < DataStore.Instance.Resources["gold"] ? FormatNumber.FormatAmount(speedupPrice) : String.Format("<color=red>{0}</color>", FormatNumber.FormatAmount(speedupPrice));
+            // Red when gold is short; an exactly equal balance pays, so it is not red.
+            increasePrise.text = speedupPrice <= DataStore.Instance.Resources["gold"] ? FormatNumber.FormatAmount(speedupPrice) : String.Format("<color=red>{0}</color>", FormatNumber.FormatAmount(speedupPrice));
 
             // Fraction already done; for example, 10 total with 4 remaining gives 0.6.
             progressSlider.value = (DataStore.Instance.BuildingTimer[Key]["timertotalcount"]

@@ -91,7 +91,7 @@ public class CreateHumanItem : MonoBehaviour {
             // Gold price is remaining units × seconds per unit × gold per second, rounded up; for
             // example 3 × 2 × 0.5 = 3 gold.
             speedupPrice = Mathf.CeilToInt(DataStore.Instance.HumanTimer["timercurrentcount"] * DataStore.Instance.TimePerUnit * DataStore.Instance.GoldPerSecond);
-            increasePrise.text = speedupPrice < DataStore.Instance.Resources["gold"] ? FormatNumber.FormatAmount(speedupPrice) : string.Format("<color=red>{0}</color>", FormatNumber.FormatAmount(speedupPrice));
+            increasePrise.text = speedupPrice <= DataStore.Instance.Resources["gold"] ? FormatNumber.FormatAmount(speedupPrice) : string.Format("<color=red>{0}</color>", FormatNumber.FormatAmount(speedupPrice));
             // Progress fraction; for example a total of 10 and current 4 gives 0.6.
             progressSlider.value = (DataStore.Instance.HumanTimer["timertotalcount"] - DataStore.Instance.HumanTimer["timercurrentcount"]) / (float) DataStore.Instance.HumanTimer["timertotalcount"];
             progressText.text = TimeWrapper.FormatTimeString(Mathf.CeilToInt(DataStore.Instance.HumanTimer["timercurrentcount"] * DataStore.Instance.TimePerUnit));

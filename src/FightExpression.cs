@@ -121,7 +121,8 @@ public class FightExpression : MonoBehaviour {
 			if (!soldierUnits.ContainsKey (entry.Key)) {
 				continue;
 			}
-			int eachcount = Mathf.CeilToInt((float)entry.Value / all_soldiers_count * (all_soldiers_count > 10f ? 10f : all_soldiers_count));
+			// With no soldiers left every count is zero, and so are the units shown.
+			int eachcount = all_soldiers_count > 0 ? Mathf.CeilToInt((float)entry.Value / all_soldiers_count * (all_soldiers_count > 10f ? 10f : all_soldiers_count)) : 0;
 			List<FightUnit> fus = soldierUnits [entry.Key];
 			int count = fus.Count;
 			int left = count - eachcount;
@@ -145,7 +146,7 @@ public class FightExpression : MonoBehaviour {
 			if (!esoldierUnits.ContainsKey (entry.Key)) {
 				continue;
 			}
-			int eachcount = Mathf.CeilToInt((float)entry.Value / all_esoldiers_count * (all_esoldiers_count > 10f ? 10f : all_esoldiers_count));
+			int eachcount = all_esoldiers_count > 0 ? Mathf.CeilToInt((float)entry.Value / all_esoldiers_count * (all_esoldiers_count > 10f ? 10f : all_esoldiers_count)) : 0;
 			List<FightUnit> fus = esoldierUnits [entry.Key];
 			int count = fus.Count;
 			int left = count - eachcount;

@@ -24,8 +24,8 @@ public class RankFirstTime : MonoBehaviour
 
 	//テスト文字列が16バイトを超えていないかチェックし超えていれば入力しない
 	char ValidateInput(string text, int charIndex, char addedChar){
-		var count = GetStringLength(text);
-		if(count >= 16){
+		var count = GetStringLength(text + addedChar);
+		if(count > 16){
 			// Returning the null character rejects the typed character.
 			return '\0';
 		}else{

@@ -38,13 +38,13 @@ public class RenamePanel : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Once the weighted length reaches 16 the added character is replaced by '\0', which the input
-	/// field drops.
+	/// When the added character would take the weighted length past 16 it is replaced by '\0',
+	/// which the input field drops.
 	/// </summary>
 	char ValidateInput(string text, int charindex, char addedchar)
 	{
-		int strLen = GetStringLength(text);
-		if (strLen >= 16)
+		int strLen = GetStringLength(text + addedchar);
+		if (strLen > 16)
 		{
 			return '\0';
 		}

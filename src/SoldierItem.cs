@@ -115,6 +115,11 @@ public class SoldierItem : MonoBehaviour
         // requireResources keeps the per-unit values.
         adjustedRequireResources = new Dictionary<string, float>(requireResources);
         costText = new Dictionary<string, Text>();
+        // A level that needs fewer resources leaves the slots it does not use hidden.
+        foreach (var slot in costs)
+        {
+            slot.gameObject.SetActive(false);
+        }
         var i = 0;
         foreach (var req in requireResources)
         {

@@ -233,7 +233,7 @@ public class UpgradeItem : MonoBehaviour
             // 0.25 = 2.5 gives 3 gold.
             speedupPrice = Mathf.CeilToInt(DataStore.Instance.UpgradeTimer[Key] * DataStore.Instance.GoldPerSecond);
             // The price is shown in red unless the gold held is strictly greater than it.
-            increasePrise.text = speedupPrice < DataStore.Instance.Resources["gold"] ? FormatNumber.FormatAmount(speedupPrice) : String.Format("<color=red>{0}</color>", FormatNumber.FormatAmount(speedupPrice));
+            increasePrise.text = speedupPrice <= DataStore.Instance.Resources["gold"] ? FormatNumber.FormatAmount(speedupPrice) : String.Format("<color=red>{0}</color>", FormatNumber.FormatAmount(speedupPrice));
             // The 1.0f keeps this from being integer division. For example, time 60 with 15 left
             // gives 0.75. The "time" value must be positive.
             progressSlider.value = (upgradeTime - DataStore.Instance.UpgradeTimer[Key]) * 1.0f / upgradeTime;
