@@ -232,7 +232,7 @@ public class UpgradeItem : MonoBehaviour
             // The price is remaining time times gold per second, rounded up. For example, 10 ×
             // 0.25 = 2.5 gives 3 gold.
             speedupPrice = Mathf.CeilToInt(DataStore.Instance.UpgradeTimer[Key] * DataStore.Instance.GoldPerSecond);
-            // The price is shown in red unless the gold held is strictly greater than it.
+            // The price is shown in red only while the gold held is less than it.
             increasePrise.text = speedupPrice <= DataStore.Instance.Resources["gold"] ? FormatNumber.FormatAmount(speedupPrice) : String.Format("<color=red>{0}</color>", FormatNumber.FormatAmount(speedupPrice));
             // The 1.0f keeps this from being integer division. For example, time 60 with 15 left
             // gives 0.75. The "time" value must be positive.
