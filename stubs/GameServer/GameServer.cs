@@ -1,7 +1,7 @@
 // Stand-in for the game's server: the clan server (port 15100, 14 endpoints) and the stat server
 // (port 20000, /Stat) that ClansNetwork calls. It keeps players and clans in memory, listens on
-// loopback only and answers in the JSON shapes that ClansNetwork's Interprete* methods read
-// (see the protocol spec). Any signature is accepted.
+// loopback only and answers in the JSON shapes that ClansNetwork's Interprete* methods read.
+// Any signature is accepted.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: Resources.Load from "<program directory>/Resources": a TextAsset from
-// x.json / x.txt / x.bytes, or a prefab asset from x.prefab (the JSON view format of the contract),
+// x.json / x.txt / x.bytes, or a prefab asset from x.prefab (a JSON text format),
 // built as a building batch and kept out of the world.
 using System;
 using System.Collections.Generic;

@@ -6,11 +6,10 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The plain slips of the first commit (GAPS.md "Plain slips and mismatches"), each through the
-    /// game scene: the raid loot, the "secrets" piety, the wonder progress, the barn caps, the
-    /// achievement list and the sound clips.
+    /// The raid loot, the "secrets" piety, the wonder progress, the barn caps, the achievement list
+    /// and the sound clips, each through the game scene.
     /// </summary>
-    public class SlipTests
+    public class GameRulesTests
     {
         const string Conquest = "Canvas/ConquestPanel/Content/ConquestContent/Conquest/";
         const string Plunders = "Canvas/PlunderResult/Content/Plunders/";
