@@ -31,12 +31,12 @@ public class BuildingUnit : MonoBehaviour
         var y = Random.Range(-4.54f, -3.93f);
 
         // Normalises y to 0..1 across its range; for example y = -4.235 gives about 0.5.
-        var _y = (y - -4.54f) / (-3.93f - -4.54f);
+        var ratio = (y - -4.54f) / (-3.93f - -4.54f);
 
         // z runs from -1 at the lowest y to 1 at the highest, and scale runs from 1.2 down to 0.4,
         // so figures placed higher sit further back and look smaller.
-        var z = -1 + 2 * _y;
-        var scale = 1.2f - 0.8f * _y;
+        var z = -1 + 2 * ratio;
+        var scale = 1.2f - 0.8f * ratio;
 
         tr.localPosition = new Vector3(x, y, z);
         tr.localScale = new Vector3(scale, scale, scale);

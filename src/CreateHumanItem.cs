@@ -133,12 +133,12 @@ public class CreateHumanItem : MonoBehaviour {
     {
         //Can afford reaches cap
         clickCap = DataStore.Instance.ClickCaps["populationcaps"];
-        int a = (int)(DataStore.Instance.Caps["cap"] - DataStore.Instance.Population["current"]);
-        a = a < 0 ? 0 : a;
-        clickCap = clickCap > a ? a : clickCap;
+        int room = (int)(DataStore.Instance.Caps["cap"] - DataStore.Instance.Population["current"]);
+        room = room < 0 ? 0 : room;
+        clickCap = clickCap > room ? room : clickCap;
         //Can afford reaches caps;
-        int b = CalculateMaxAmountBasedOnFood();
-        clickCap = clickCap > b ? b : clickCap;
+        int affordable = CalculateMaxAmountBasedOnFood();
+        clickCap = clickCap > affordable ? affordable : clickCap;
     }
     /// <summary>
     /// Each citizen costs 20 + floor(pop/100), and pop rises by one per citizen; for example at pop
@@ -146,25 +146,25 @@ public class CreateHumanItem : MonoBehaviour {
     /// </summary>
     int CalculateMaxAmountBasedOnFood()
     {
-        long cost_ = 0;
+        long totalCost = 0;
         float pop = DataStore.Instance.Population["current"];
-        int a = 0;
+        int affordable = 0;
         // Runs over clickCap, which has already been limited by the cap room.
         for(int i = 1; i <= clickCap; i++)
         {
             long c = 20 + Mathf.FloorToInt(pop/100);
-            if(cost_ + c > DataStore.Instance.Resources["food"]) 
+            if(totalCost + c > DataStore.Instance.Resources["food"]) 
             {
                 break;
             }
             else
             {
-                cost_ += c;
+                totalCost += c;
                 ++pop;
-                a = i;
+                affordable = i;
             }
         }
-        foodCost = cost_;
-        return a;
+        foodCost = totalCost;
+        return affordable;
     }
 }

@@ -123,40 +123,40 @@ public class FightExpression : MonoBehaviour {
 			}
 			// With no soldiers left every count is zero, and so are the units shown.
 			int eachcount = all_soldiers_count > 0 ? Mathf.CeilToInt((float)entry.Value / all_soldiers_count * (all_soldiers_count > 10f ? 10f : all_soldiers_count)) : 0;
-			List<FightUnit> fus = soldierUnits [entry.Key];
-			int count = fus.Count;
+			List<FightUnit> units = soldierUnits [entry.Key];
+			int count = units.Count;
 			int left = count - eachcount;
 			for (int i = 0; i < left; i++) {
-				FightUnit unit = fus [0];
+				FightUnit unit = units [0];
 				pool.Despawn (unit.transform);
-				fus.RemoveAt (0);
+				units.RemoveAt (0);
 			}
 
-			soldierUnits [entry.Key] = fus;
+			soldierUnits [entry.Key] = units;
 		}
 
-		Dictionary<string, ObscuredFloat> game_espldiers = DataStore.Instance.ESoldiers;
+		Dictionary<string, ObscuredFloat> game_esoldiers = DataStore.Instance.ESoldiers;
 
 		float all_esoldiers_count = 0;
-		foreach (KeyValuePair<string, ObscuredFloat> entry in game_espldiers) {
+		foreach (KeyValuePair<string, ObscuredFloat> entry in game_esoldiers) {
 			all_esoldiers_count += entry.Value;
 		}
 
-		foreach (KeyValuePair<string, ObscuredFloat> entry in game_espldiers) {
+		foreach (KeyValuePair<string, ObscuredFloat> entry in game_esoldiers) {
 			if (!esoldierUnits.ContainsKey (entry.Key)) {
 				continue;
 			}
 			int eachcount = all_esoldiers_count > 0 ? Mathf.CeilToInt((float)entry.Value / all_esoldiers_count * (all_esoldiers_count > 10f ? 10f : all_esoldiers_count)) : 0;
-			List<FightUnit> fus = esoldierUnits [entry.Key];
-			int count = fus.Count;
+			List<FightUnit> units = esoldierUnits [entry.Key];
+			int count = units.Count;
 			int left = count - eachcount;
 			for (int i = 0; i < left; i++) {
-				FightUnit unit = fus [0];
+				FightUnit unit = units [0];
 				pool.Despawn (unit.transform);
-				fus.RemoveAt (0);
+				units.RemoveAt (0);
 			}
 
-			esoldierUnits [entry.Key] = fus;
+			esoldierUnits [entry.Key] = units;
 		}
 	}
 

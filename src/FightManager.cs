@@ -315,21 +315,21 @@ public class FightManager
 		// ceil(3.7) = 4. A rand of exactly 0 spawns none and starts no fight.
 		float pop = DataStore.Instance.Population["current"]/50f;
 		float soldiers = rand*pop;
-		int num = Mathf.CeilToInt(soldiers);
-		DataStore.Instance.Population[key] = (float)num;
-		if (num > 0)
+		int mobs = Mathf.CeilToInt(soldiers);
+		DataStore.Instance.Population[key] = (float)mobs;
+		if (mobs > 0)
 		{
 			if (key == "wolves")
 			{
-				GameMaster.GameLog(string.Format("{0}{1}", num, LocalizedText.Texts["wolvesattack"]));
+				GameMaster.GameLog(string.Format("{0}{1}", mobs, LocalizedText.Texts["wolvesattack"]));
 			}
 			if (key == "bandits")
 			{
-				GameMaster.GameLog(string.Format("{0}{1}", num, LocalizedText.Texts["banditsattack"]));
+				GameMaster.GameLog(string.Format("{0}{1}", mobs, LocalizedText.Texts["banditsattack"]));
 			}
 			if (key == "barbarians")
 			{
-				GameMaster.GameLog(string.Format("{0}{1}", num, LocalizedText.Texts["barbariansattack"]));
+				GameMaster.GameLog(string.Format("{0}{1}", mobs, LocalizedText.Texts["barbariansattack"]));
 			}
 			PanelSwitcher.ShowHint(PanelType.Conquest);
 			DataStore.Instance.StartFight();
@@ -351,20 +351,20 @@ public class FightManager
 
 	public static bool HasSoldier() {
 
-		float num = 0;
+		float total = 0;
 		foreach (KeyValuePair<string, ObscuredFloat> kvp in DataStore.Instance.Soldiers) {
-			num += kvp.Value;
+			total += kvp.Value;
 		}
 		// Sums the counts, so a side with only fractional remnants still counts as present.
-		return num != 0;
+		return total != 0;
 	}
 
 	public static bool HasESoldier() {
-		float num = 0;
+		float total = 0;
 		foreach (KeyValuePair<string, ObscuredFloat> kvp in DataStore.Instance.ESoldiers) {
-			num += kvp.Value;
+			total += kvp.Value;
 		}
-		return num != 0;
+		return total != 0;
 	}
 
 	public static void SpawnEnemies(int index) {

@@ -230,14 +230,14 @@ public class GameMaster : MonoBehaviour
             var n = UnityEngine.Random.Range(0.0f, 1.0f);
             if (n < DataStore.Instance.ResourceSpecialChance["food"])
             {
-                var num = 0f;
+                var extra = 0f;
                 if (DataStore.Instance.Upgrades["butchering"] == 1)
                 {
-                    num = DataStore.Instance.Population["farmers"] / 15f;
+                    extra = DataStore.Instance.Population["farmers"] / 15f;
                 }
                 // The cast truncates only the base increment; the farmer bonus keeps its fraction.
                 // Each Wonder level adds 10%, so 3 levels gives ×1.3.
-                var skin = (int)DataStore.Instance.ResourceIncrement["food"] + num;
+                var skin = (int)DataStore.Instance.ResourceIncrement["food"] + extra;
                 skin *= 1f + Convert.ToInt32(DataStore.Instance.Wonder["skins"]) / 10f;
                 
                 keys.Add("skins");
@@ -252,12 +252,12 @@ public class GameMaster : MonoBehaviour
             var n = UnityEngine.Random.Range(0.0f, 1.0f);
             if (n < DataStore.Instance.ResourceSpecialChance["wood"])
             {
-                var num = 0f;
+                var extra = 0f;
                 if (DataStore.Instance.Upgrades["gardening"] == 1)
                 {
-                    num = DataStore.Instance.Population["woodcutters"] / 5f;
+                    extra = DataStore.Instance.Population["woodcutters"] / 5f;
                 }
-                var herb = (int)DataStore.Instance.ResourceIncrement["wood"] + num;
+                var herb = (int)DataStore.Instance.ResourceIncrement["wood"] + extra;
                 herb *= 1f + Convert.ToInt32(DataStore.Instance.Wonder["herbs"]) / 10f;
                 
                 keys.Add("herbs");
@@ -272,12 +272,12 @@ public class GameMaster : MonoBehaviour
             var n = UnityEngine.Random.Range(0.0f, 1.0f);
             if (n < DataStore.Instance.ResourceSpecialChance["stone"])
             {
-                var num = 0f;
+                var extra = 0f;
                 if (DataStore.Instance.Upgrades["extraction"] == 1)
                 {
-                    num = DataStore.Instance.Population["miners"] / 5f;
+                    extra = DataStore.Instance.Population["miners"] / 5f;
                 }
-                var ore = (int)DataStore.Instance.ResourceIncrement["stone"] + num;
+                var ore = (int)DataStore.Instance.ResourceIncrement["stone"] + extra;
                 ore *= 1f + Convert.ToInt32(DataStore.Instance.Wonder["ore"]) / 10f;
                 
                 keys.Add("ore");
@@ -644,8 +644,8 @@ public class GameMaster : MonoBehaviour
         {
             if (n < DataStore.Instance.ResourceSpecialChance[key])
             {
-                var num = (int)DataStore.Instance.ResourceIncrement[key] + 5 * DataStore.Instance.Upgrades["guilds"];
-                DataStore.Instance.ResourceManualChanged(new List<string>{"skins"}, new List<float>{num});
+                var skin = (int)DataStore.Instance.ResourceIncrement[key] + 5 * DataStore.Instance.Upgrades["guilds"];
+                DataStore.Instance.ResourceManualChanged(new List<string>{"skins"}, new List<float>{skin});
                 GameLog(LocalizedText.Texts["foundskins"]);
             }
         }
@@ -654,8 +654,8 @@ public class GameMaster : MonoBehaviour
         {
             if (n < DataStore.Instance.ResourceSpecialChance[key])
             {
-                var num = (int)DataStore.Instance.ResourceIncrement[key] + 5 * DataStore.Instance.Upgrades["guilds"];
-                DataStore.Instance.ResourceManualChanged(new List<string>{"herbs"}, new List<float>{num});
+                var herb = (int)DataStore.Instance.ResourceIncrement[key] + 5 * DataStore.Instance.Upgrades["guilds"];
+                DataStore.Instance.ResourceManualChanged(new List<string>{"herbs"}, new List<float>{herb});
                 GameLog(LocalizedText.Texts["foundherbs"]);
             }
         }
@@ -664,8 +664,8 @@ public class GameMaster : MonoBehaviour
         {
             if (n < DataStore.Instance.ResourceSpecialChance[key])
             {
-                var num = (int)DataStore.Instance.ResourceIncrement[key] + 5 * DataStore.Instance.Upgrades["guilds"];
-                DataStore.Instance.ResourceManualChanged(new List<string>{"ore"}, new List<float>{num});
+                var ore = (int)DataStore.Instance.ResourceIncrement[key] + 5 * DataStore.Instance.Upgrades["guilds"];
+                DataStore.Instance.ResourceManualChanged(new List<string>{"ore"}, new List<float>{ore});
                 GameLog(LocalizedText.Texts["foundore"]);
             }
         }
@@ -709,15 +709,15 @@ public class GameMaster : MonoBehaviour
             maxMinute = (int)offlineTime;
             efficient = (float)DataStore.Instance.OfflineEfficiency;
         }
-        var tempDict = new Dictionary<string, float>();
+        var totals = new Dictionary<string, float>();
         for (int i = 0; i < maxMinute; i++)
         {
             // keys && values for update here
             var keyValuePairs = new Dictionary<string, float>();
 
-            var num = (float)DataStore.Instance.NetResources["food"] * efficient;
-            AppendResource(ref keyValuePairs, "food", num);
-            AppendResource(ref tempDict, "food", num);
+            var food = (float)DataStore.Instance.NetResources["food"] * efficient;
+            AppendResource(ref keyValuePairs, "food", food);
+            AppendResource(ref totals, "food", food);
             
             if (DataStore.Instance.Upgrades["skinning"] == 1 && DataStore.Instance.Population["farmers"] > 0)
             {
@@ -737,13 +737,13 @@ public class GameMaster : MonoBehaviour
                     skin *= efficient;
 
                     AppendResource(ref keyValuePairs, "skins", skin);
-                    AppendResource(ref tempDict, "skins", skin);
+                    AppendResource(ref totals, "skins", skin);
                 }
             }
 
-            var num2 = (float)DataStore.Instance.NetResources["wood"] * efficient;
-            AppendResource(ref keyValuePairs, "wood", num2);
-            AppendResource(ref tempDict, "wood", num2);
+            var wood = (float)DataStore.Instance.NetResources["wood"] * efficient;
+            AppendResource(ref keyValuePairs, "wood", wood);
+            AppendResource(ref totals, "wood", wood);
             if (DataStore.Instance.Upgrades["harvesting"] == 1 && DataStore.Instance.Population["woodcutters"] > 0)
             {
                 var n = UnityEngine.Random.Range(0.0f, 1.0f);
@@ -759,13 +759,13 @@ public class GameMaster : MonoBehaviour
                     herb *= efficient;
 
                     AppendResource(ref keyValuePairs, "herbs", herb);
-                    AppendResource(ref tempDict, "herbs", herb);
+                    AppendResource(ref totals, "herbs", herb);
                 }
             }
 
-            var num3 = (float)DataStore.Instance.NetResources["stone"] * efficient;
-            AppendResource(ref keyValuePairs, "stone", num3);
-            AppendResource(ref tempDict, "stone", num3);
+            var stone = (float)DataStore.Instance.NetResources["stone"] * efficient;
+            AppendResource(ref keyValuePairs, "stone", stone);
+            AppendResource(ref totals, "stone", stone);
             if (DataStore.Instance.Upgrades["prospecting"] == 1 && DataStore.Instance.Population["miners"] > 0)
             {
                 var n = UnityEngine.Random.Range(0.0f, 1.0f);
@@ -781,7 +781,7 @@ public class GameMaster : MonoBehaviour
                     ore *= efficient;
 
                     AppendResource(ref keyValuePairs, "ore", ore);
-                    AppendResource(ref tempDict, "ore", ore);
+                    AppendResource(ref totals, "ore", ore);
                 }
             }
             
@@ -797,16 +797,16 @@ public class GameMaster : MonoBehaviour
                 var ps = leather * (1f + Convert.ToInt32(DataStore.Instance.Wonder["leather"]) / 10f);
                 AppendResource(ref keyValuePairs, "leather", ps);
                 AppendResource(ref keyValuePairs, "skins", -leather);
-                AppendResource(ref tempDict, "leather", ps);
-                AppendResource(ref tempDict, "skins", -leather);
+                AppendResource(ref totals, "leather", ps);
+                AppendResource(ref totals, "skins", -leather);
             }
             else
             {
                 var p = skins * (1f + Convert.ToInt32(DataStore.Instance.Wonder["leather"]) / 10f);
                 AppendResource(ref keyValuePairs, "leather", p);
                 AppendResource(ref keyValuePairs, "skins", -skins);
-                AppendResource(ref tempDict, "leather", p);
-                AppendResource(ref tempDict, "skins", -skins);
+                AppendResource(ref totals, "leather", p);
+                AppendResource(ref totals, "skins", -skins);
             }
 
             // 矿石变金属，需要冶金者，矿石不足则无金属产出
@@ -821,16 +821,16 @@ public class GameMaster : MonoBehaviour
                 var ps = metal * (1f + Convert.ToInt32(DataStore.Instance.Wonder["metal"]) / 10f);
                 AppendResource(ref keyValuePairs, "metal", ps);
                 AppendResource(ref keyValuePairs, "ore", -metal);
-                AppendResource(ref tempDict, "metal", ps);
-                AppendResource(ref tempDict, "ore", -metal);
+                AppendResource(ref totals, "metal", ps);
+                AppendResource(ref totals, "ore", -metal);
             }
             else
             {
                 var p = ore1 * (1f + Convert.ToInt32(DataStore.Instance.Wonder["metal"]) / 10f);
                 AppendResource(ref keyValuePairs, "metal", p);
                 AppendResource(ref keyValuePairs, "ore", -ore1);
-                AppendResource(ref tempDict, "metal", p);
-                AppendResource(ref tempDict, "ore", -ore1);
+                AppendResource(ref totals, "metal", p);
+                AppendResource(ref totals, "ore", -ore1);
             }
 
             var piety =
@@ -841,7 +841,7 @@ public class GameMaster : MonoBehaviour
                 (1f + Convert.ToInt32(DataStore.Instance.Wonder["piety"]) / 10f) *
                 efficient;
             AppendResource(ref keyValuePairs, "piety", piety);
-            AppendResource(ref tempDict, "piety", piety);
+            AppendResource(ref totals, "piety", piety);
 
             var keys = new List<string>();
             var values = new List<float>();
@@ -856,7 +856,7 @@ public class GameMaster : MonoBehaviour
         GameLog(string.Format("{0}{1}", LocalizedText.Texts["offlinetime"],
             TimeWrapper.FormatTimeString(offlineTime)));
 
-        foreach (var kvp in tempDict)
+        foreach (var kvp in totals)
         {
             // Totals that came to exactly zero are not logged. Positive totals are rounded up and
             // negative ones down, so a tiny loss still shows as at least -1.

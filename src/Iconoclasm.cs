@@ -115,10 +115,10 @@ public class Iconoclasm : MonoBehaviour
 
     private void AppendRequires(string key)
     {
-        var math = YJDataManager.Instance.GetInt(upgradeTable, Key, key);
-        if (math > 0)
+        var req = YJDataManager.Instance.GetInt(upgradeTable, Key, key);
+        if (req > 0)
         {
-            requireResources.Add(key, math);
+            requireResources.Add(key, req);
         }
     }
 

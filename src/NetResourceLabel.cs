@@ -18,9 +18,9 @@ public class NetResourceLabel : MonoBehaviour {
   /// </summary>
   void Gametick(object o) {
     if (!DataStore.Instance.NetResources.ContainsKey(Key) || text == null) return;
-    string oo = (float)DataStore.Instance.NetResources[Key] < 0 ? string.Format("<color=red>-{0}/s</color>", FormatNumber.FormatNetResource(Mathf.Abs((float)DataStore.Instance.NetResources[Key]))) : ((float)DataStore.Instance.NetResources[Key] > 0 ? string.Format("<color=lime>{0}/s</color>", FormatNumber.FormatNetResource(Mathf.Abs((float)DataStore.Instance.NetResources[Key]))) : string.Format("{0}/s", FormatNumber.FormatNetResource(Mathf.Abs((float)DataStore.Instance.NetResources[Key]))));
+    string rateText = (float)DataStore.Instance.NetResources[Key] < 0 ? string.Format("<color=red>-{0}/s</color>", FormatNumber.FormatNetResource(Mathf.Abs((float)DataStore.Instance.NetResources[Key]))) : ((float)DataStore.Instance.NetResources[Key] > 0 ? string.Format("<color=lime>{0}/s</color>", FormatNumber.FormatNetResource(Mathf.Abs((float)DataStore.Instance.NetResources[Key]))) : string.Format("{0}/s", FormatNumber.FormatNetResource(Mathf.Abs((float)DataStore.Instance.NetResources[Key]))));
     var percent = (int)DataStore.Instance.ClanMembers;
     // A zero ClanMembers drops the yellow bonus prefix, which still leaves a leading space.
-    text.text = string.Format("{0} {1}", percent == 0 ? string.Empty : string.Format("<color=yellow>+{0}%</color>", percent), oo);
+    text.text = string.Format("{0} {1}", percent == 0 ? string.Empty : string.Format("<color=yellow>+{0}%</color>", percent), rateText);
   }
 }

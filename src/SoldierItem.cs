@@ -139,10 +139,10 @@ public class SoldierItem : MonoBehaviour
     {
         var soldierLevel = (int)DataStore.Instance.SoldierLevel[Key];
         var soldierLevelKey = string.Format("{0}_{1}", Key, soldierLevel);
-        var math = YJDataManager.Instance.GetInt(FIGHTUNIT, soldierLevelKey, key);
-        if (math > 0)
+        var req = YJDataManager.Instance.GetInt(FIGHTUNIT, soldierLevelKey, key);
+        if (req > 0)
         {
-            requireResources.Add(key, math);
+            requireResources.Add(key, req);
         }
     }
 

@@ -28,29 +28,29 @@ public class Stat_Deity : MonoBehaviour
 		{
 			// Each earned deity is appended in a fixed order, coloured and followed by two spaces,
 			// then the list fills the "deityed" format.
-			var bUilder = new System.Text.StringBuilder();
+			var builder = new System.Text.StringBuilder();
 
 			if ((int)DataStore.Instance.Achievements["fields"] == 1)
 			{
-				bUilder.Append(string.Format("<color=orange>{0}  </color>", LocalizedText.Texts["deityfields"]));
+				builder.Append(string.Format("<color=orange>{0}  </color>", LocalizedText.Texts["deityfields"]));
 			}
 
 			if ((int)DataStore.Instance.Achievements["battle"] == 1)
 			{
-				bUilder.Append(string.Format("<color=brown>{0}  </color>", LocalizedText.Texts["deitybattle"]));
+				builder.Append(string.Format("<color=brown>{0}  </color>", LocalizedText.Texts["deitybattle"]));
 			}
 
 			if ((int)DataStore.Instance.Achievements["underworld"] == 1)
 			{
-				bUilder.Append(string.Format("<color=lightblue>{0}  </color>", LocalizedText.Texts["deityunderworld"]));
+				builder.Append(string.Format("<color=lightblue>{0}  </color>", LocalizedText.Texts["deityunderworld"]));
 			}
 
 			if ((int)DataStore.Instance.Achievements["cats"] == 1)
 			{
-				bUilder.Append(string.Format("<color=magenta>{0}  </color>", LocalizedText.Texts["deitycats"]));
+				builder.Append(string.Format("<color=magenta>{0}  </color>", LocalizedText.Texts["deitycats"]));
 			}
 
-			text.text = string.Format(LocalizedText.Texts["deityed"], bUilder);
+			text.text = string.Format(LocalizedText.Texts["deityed"], builder);
 		}
 
 	}

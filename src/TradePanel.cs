@@ -67,8 +67,8 @@ public class TradePanel : MonoBehaviour {
 
 			shopTradeItemTemplate = o.transform.Find("Template/shop_trade");
 
-			var topPageList = o.transform.GetComponentsInChildren<TradeContentArea>(true);
-			foreach (var t in topPageList) {
+			var contentAreas = o.transform.GetComponentsInChildren<TradeContentArea>(true);
+			foreach (var t in contentAreas) {
 				t.Init();
 			}
 

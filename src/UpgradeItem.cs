@@ -213,10 +213,10 @@ public class UpgradeItem : MonoBehaviour
     {
         // Absent, zero or negative amounts are left out, so they get no cost slot and are never
         // charged.
-        int num = YJDataManager.Instance.GetInt(upgradeTable, Key, key);
-        if (num > 0)
+        int req = YJDataManager.Instance.GetInt(upgradeTable, Key, key);
+        if (req > 0)
         {
-            requireResources.Add(key, num);
+            requireResources.Add(key, req);
         }
     }
 

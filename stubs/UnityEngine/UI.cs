@@ -146,14 +146,14 @@ namespace UnityEngine.UI
             get { return m_Text; }
             set
             {
-                string value2 = (value ?? "").Replace("\0", "").Replace("\n", "").Replace("\t", "");
+                string cleaned = (value ?? "").Replace("\0", "").Replace("\n", "").Replace("\t", "");
                 if (onValidateInput == null)
                 {
-                    m_Text = value2;
+                    m_Text = cleaned;
                     return;
                 }
                 m_Text = "";
-                foreach (char c in value2)
+                foreach (char c in cleaned)
                     Append(c);
             }
         }
