@@ -697,20 +697,20 @@ public class GameMaster : MonoBehaviour
         if (offlineTime < 1) return;
 
         var efficient = (float)DataStore.Instance.OfflineEfficiency;
-        var maxMinute = 1000;
+        var maxSteps = 1000;
         // With 1000 iterations, each one is scaled by offlineTime/1000, so the total still equals
         // offlineTime seconds of output. For example, 5000 s at efficiency 0.5 gives 1000 steps of
         // 2.5 s-worth each.
-        efficient *= ((float)offlineTime / maxMinute);
+        efficient *= ((float)offlineTime / maxSteps);
         // Short absences run one step per second at plain efficiency. The cap means no more than
         // 1000 steps are ever run, however long the player was away.
-        if (offlineTime < maxMinute)
+        if (offlineTime < maxSteps)
         {
-            maxMinute = (int)offlineTime;
+            maxSteps = (int)offlineTime;
             efficient = (float)DataStore.Instance.OfflineEfficiency;
         }
         var totals = new Dictionary<string, float>();
-        for (int i = 0; i < maxMinute; i++)
+        for (int i = 0; i < maxSteps; i++)
         {
             // keys && values for update here
             var keyValuePairs = new Dictionary<string, float>();

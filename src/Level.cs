@@ -34,20 +34,20 @@ public class Level : MonoBehaviour, IPointerClickHandler
 	void ProgressUpdated(object obj)
 	{
 		levelText.text = DataStore.Instance.Level.ToString();
-		int index = YJDataManager.Instance.GetInt(expTable, DataStore.Instance.Level.ToString(), "clicks");
-		int nextIndex = YJDataManager.Instance.GetInt(expTable, (DataStore.Instance.Level + 1).ToString(), "clicks");
+		int levelClicks = YJDataManager.Instance.GetInt(expTable, DataStore.Instance.Level.ToString(), "clicks");
+		int nextLevelClicks = YJDataManager.Instance.GetInt(expTable, (DataStore.Instance.Level + 1).ToString(), "clicks");
 		// A zero threshold for the next level is read as the maximum level, which leaves the bar
 		// untouched.
-		if (nextIndex == 0)
+		if (nextLevelClicks == 0)
 			return;
 		var click = (int)DataStore.Instance.Clicks;
-		if (click >= nextIndex)
+		if (click >= nextLevelClicks)
 		{
 			// Gold for the new level is read from the row of the level just reached, then logged.
 			DataStore.Instance.Level++;
 
-			index = YJDataManager.Instance.GetInt(expTable, DataStore.Instance.Level.ToString(), "clicks");
-			nextIndex = YJDataManager.Instance.GetInt(expTable, (DataStore.Instance.Level + 1).ToString(), "clicks");
+			levelClicks = YJDataManager.Instance.GetInt(expTable, DataStore.Instance.Level.ToString(), "clicks");
+			nextLevelClicks = YJDataManager.Instance.GetInt(expTable, (DataStore.Instance.Level + 1).ToString(), "clicks");
 			int gold = YJDataManager.Instance.GetInt(expTable, DataStore.Instance.Level.ToString(), "gold");
 			DataStore.Instance.ResourceManualChanged(new System.Collections.Generic.List<string> { "gold" }, new System.Collections.Generic.List<float> { gold });
 			GameMaster.GameLog(string.Format(LocalizedText.Texts["levelup"], gold));
@@ -56,7 +56,7 @@ public class Level : MonoBehaviour, IPointerClickHandler
 		levelText.text = DataStore.Instance.Level.ToString();
 		// The fraction runs from the current level's threshold to the next. With thresholds 100
 		// and 200 and 150 clicks, it is 0.5. A zero next threshold after a level-up fills the bar.
-		progress.value = nextIndex == 0 ? 1 : (click - index) * 1f / (nextIndex - index);
+		progress.value = nextLevelClicks == 0 ? 1 : (click - levelClicks) * 1f / (nextLevelClicks - levelClicks);
 	}
 
 	void NameUpdated(object obj)

@@ -94,7 +94,7 @@ public class PopulationPanel : MonoBehaviour
 			humanItemTemplate = o.transform.Find ("Template/human_item");
 
 			createTransform = o.transform.Find ("Item");
-			gatherer = gatherersTr.GetComponent<VerticalLayoutGroup> ();
+			gatherLayout = gatherersTr.GetComponent<VerticalLayoutGroup> ();
 
 			SpawnGatherers ();
 
@@ -178,7 +178,7 @@ public class PopulationPanel : MonoBehaviour
 
 	Transform createTransform;
 	Transform farmer;
-	VerticalLayoutGroup gatherer;
+	VerticalLayoutGroup gatherLayout;
 
 	public Transform GetCreateHumanItem()
 	{
@@ -196,11 +196,11 @@ public class PopulationPanel : MonoBehaviour
 	/// </summary>
 	public void DisableGatherLayout()
 	{
-		gatherer.enabled = false;
+		gatherLayout.enabled = false;
 	}
 
 	public void EnableGatherLayout()
 	{
-		gatherer.enabled = true;
+		gatherLayout.enabled = true;
 	}
 }

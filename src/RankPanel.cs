@@ -115,7 +115,7 @@ public class RankPanel : MonoBehaviour {
             // Both coroutines share totalItemCount. Whichever of them creates the last row calls
             // InitDone, whatever order they finish in.
             StartCoroutine(SpawnDevelopments());
-            StartCoroutine(SearchTrophies());
+            StartCoroutine(SpawnTrophies());
         }, null);
     }
 
@@ -156,7 +156,7 @@ public class RankPanel : MonoBehaviour {
     /// <summary>
     /// Builds the pool of trophy rows and counts down the same shared total as SpawnDevelopments.
     /// </summary>
-    private IEnumerator SearchTrophies() {
+    private IEnumerator SpawnTrophies() {
         myWorldTrophyRankItem = rankTr.Find("Trophy/my_trophies").gameObject.AddComponent<WorldTrophyRankItem>();
         myWorldTrophyRankItem.Init();
         worldTrophyRankItems = new List<WorldTrophyRankItem>();
@@ -166,9 +166,9 @@ public class RankPanel : MonoBehaviour {
             item.localPosition = Vector3.zero;
             item.localScale = worldTrophyItemTemplate.localScale;
 
-            var dev = item.gameObject.AddComponent<WorldTrophyRankItem>();
-            dev.Init();
-            worldTrophyRankItems.Add(dev);
+            var trophy = item.gameObject.AddComponent<WorldTrophyRankItem>();
+            trophy.Init();
+            worldTrophyRankItems.Add(trophy);
             totalItemCount--;
             if (totalItemCount == 0) {
                 InitDone();

@@ -229,8 +229,8 @@ public class SoldierItem : MonoBehaviour
 
             ? maxByClicks
             : maxByResources;
-        increase.interactable = increaseAmount != 0 && SpecialistCaps() > 0;
-        increaseText.color = increaseAmount != 0 && SpecialistCaps() > 0
+        increase.interactable = increaseAmount != 0 && SoldierCaps() > 0;
+        increaseText.color = increaseAmount != 0 && SoldierCaps() > 0
             ? Color.white
             : Color.grey;
         // A zero batch still reads "+1" so the label is never "+0", while the button stays
@@ -293,9 +293,9 @@ public class SoldierItem : MonoBehaviour
                 min = amount;
             }
         }
-        if (min > SpecialistCaps())
+        if (min > SoldierCaps())
         {
-            min = (int)SpecialistCaps();
+            min = (int)SoldierCaps();
         }
         // Unemployed villagers limit every unit except "angle".
         if (Key != "angle" && min > DataStore.Instance.Population["unemployed"])
@@ -308,7 +308,7 @@ public class SoldierItem : MonoBehaviour
     /// <summary>
     /// Remaining room under the cap, never below zero.
     /// </summary>
-    private float SpecialistCaps()
+    private float SoldierCaps()
     {
         var val = DataStore.Instance.Caps[Key] - DataStore.Instance.Soldiers[Key];
         if (val < 0)

@@ -108,8 +108,8 @@ public class TrophiesRank : MonoBehaviour {
     private void SwitchPage(int page) {
         currentPage = page;
         for (var i = 0; i < RankPanel.Instance.worldTrophyRankItems.Count; i++) {
-            var count = (currentPage - 1) * RankPanel.Instance.worldTrophyRankItems.Count + i;
-            if (count > datas.Count - 1) {
+            var dataIndex = (currentPage - 1) * RankPanel.Instance.worldTrophyRankItems.Count + i;
+            if (dataIndex > datas.Count - 1) {
                 RankPanel.Instance.worldTrophyRankItems[i].Apply(null);
             } else {
                 RankPanel.Instance.worldTrophyRankItems[i].Apply(

@@ -27,9 +27,9 @@ public class YJPoolManager : YJManager {
     public override void Clear()
     {
         // 清除主对象池中的所有资源
-        foreach (Queue<Transform> poolPath in pool.Values)
+        foreach (Queue<Transform> queueTr in pool.Values)
         {
-            foreach (Transform tr in poolPath)
+            foreach (Transform tr in queueTr)
             {
                 if (tr == null)
                 {

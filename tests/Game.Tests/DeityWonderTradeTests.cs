@@ -13,7 +13,7 @@ namespace Game.Tests
     public class DeityWonderTradeTests
     {
         const string Deity = "Canvas/DeityPanel/Content/DeityContent";
-        const string Button = "/IncreaseButton Group/IncreaseButton";
+        const string Plus = "/IncreaseButton Group/IncreaseButton";
 
         [Fact]
         public void ChoosingADeityShowsItGrantsItsAchievementAndItsAltarOpensItsUpgrades()
@@ -48,17 +48,17 @@ namespace Game.Tests
             // Blessing (devotion 1) shows, greyed out until an altar stands.
             string blessing = Deity + "/Upgrades/blessing";
             Assert.True(GameTest.Get(blessing).activeSelf);
-            Assert.False(GameTest.Get(blessing + Button).GetComponent<Button>().interactable);
+            Assert.False(GameTest.Get(blessing + Plus).GetComponent<Button>().interactable);
 
             // One field altar: 100 food, 100 stone and 50 piety; devotion 1.
             d.Resources["stone"] = 200f;
             Tick();
-            GameTest.Tap(Deity + "/Altars/fieldaltar" + Button);
+            GameTest.Tap(Deity + "/Altars/fieldaltar" + Plus);
             PlayerLoop.Step(2);
             Assert.Equal(1L, (long)d.Buildings["fieldaltar"]);
             Assert.Equal(100f, (float)d.Resources["stone"], 1);
             Assert.Equal("赏金领域 - 1虔诚", GameTest.Read(Deity + "/Deities/Fields/Texts/Text"));
-            Assert.True(GameTest.Get(blessing + Button).GetComponent<Button>().interactable);
+            Assert.True(GameTest.Get(blessing + Plus).GetComponent<Button>().interactable);
 
             // Blessing: farmers +10% food.
             float farmers = d.Efficiency["farmers"];
@@ -88,12 +88,12 @@ namespace Game.Tests
             Assert.Equal("猫的恩典 - 2虔诚", GameTest.Read(Deity + "/Deities/Cats/Texts/Text"));
 
             // 500 piety: one short, the tap changes nothing.
-            GameTest.Tap(idols + Button);
+            GameTest.Tap(idols + Plus);
             Assert.Equal(1, (int)d.Upgrades["deityCats"]);
             Assert.Equal(499f, (float)d.Resources["piety"], 1);
 
             SetStock("piety", 700f);
-            GameTest.Tap(idols + Button);
+            GameTest.Tap(idols + Plus);
             PlayerLoop.Step(2);
             Assert.Equal(200f, (float)d.Resources["piety"], 1);
             Assert.Equal(0, (int)d.Upgrades["deityCats"]);
@@ -138,7 +138,7 @@ namespace Game.Tests
 
             // One labourer; the village has some of every good but herbs.
             d.Resources["herbs"] = 0f;
-            GameTest.Tap(Wonder + "/BuildingArea/labourer/IncreaseButton Group/IncreaseButton");
+            GameTest.Tap(Wonder + "/BuildingArea/labourer" + Plus);
             Assert.Equal(1f, (float)d.Population["laboureres"]);
             Assert.Equal("1", GameTest.Read(Wonder + "/BuildingArea/labourer/Texts/Amount2"));
             Tick();
@@ -230,7 +230,7 @@ namespace Game.Tests
             // Nothing to give (a tick makes at most 30 food here): the tap changes nothing.
             SetStock(give, 0f);
             float had = d.Resources[give];
-            PlayerLoop.Tap(GameTest.Get(item + Button));
+            PlayerLoop.Tap(GameTest.Get(item + Plus));
             Assert.Equal(had, (float)d.Resources[give]);
             PlayerLoop.Step(2);
             Assert.True(offer.activeSelf);
@@ -238,7 +238,7 @@ namespace Game.Tests
             SetStock(give, request);
             SetStock(get, 0f);
             had = d.Resources[give];
-            PlayerLoop.Tap(GameTest.Get(item + Button));
+            PlayerLoop.Tap(GameTest.Get(item + Plus));
             Assert.Equal(had - request, (float)d.Resources[give], 1);
             Assert.Equal(exchanges, (float)d.Resources[get], 1);
             PlayerLoop.Step(2);
@@ -275,9 +275,9 @@ namespace Game.Tests
         static void BuyUpgrade(string row, string key)
         {
             DataStore.Instance.Resources["gold"] = 1000f;
-            GameTest.Tap(row + Button);
+            GameTest.Tap(row + Plus);
             GameTest.WaitFor(() => DataStore.Instance.UpgradeTimer.ContainsKey(key), "the " + key + " timer to start");
-            GameTest.Tap(row + Button);
+            GameTest.Tap(row + Plus);
             PlayerLoop.Step(2);
             Assert.Equal(1, (int)DataStore.Instance.Upgrades[key]);
         }

@@ -361,7 +361,7 @@ namespace Game.Tests
             GameTest.Start();
             YJUIEventManager events = YJUIEventManager.Instance;
             Transform panel = new GameObject("TestPanel").transform;
-            YJUIEventSender sender = Button(panel, "Ok");
+            YJUIEventSender sender = Sender(panel, "Ok");
             Assert.Equal("TestPanel/Ok", sender.FullPath);
             var calls = new List<object>();
             var heard = new List<object>();
@@ -387,11 +387,11 @@ namespace Game.Tests
             // A destroyed sender takes its registration with it.
             UnityEngine.Object.Destroy(sender.gameObject);
             PlayerLoop.Step();
-            PlayerLoop.Tap(Button(panel, "Ok").gameObject);
+            PlayerLoop.Tap(Sender(panel, "Ok").gameObject);
             Assert.Equal(2, calls.Count);
         }
 
-        static YJUIEventSender Button(Transform parent, string name)
+        static YJUIEventSender Sender(Transform parent, string name)
         {
             var go = new GameObject(name);
             go.transform.SetParent(parent, false);
