@@ -69,8 +69,7 @@ public class ConquestArea : MonoBehaviour {
 
         for(int i = 1; i < 4; i++) {
             int j = Mathf.Max (0, DataStore.Instance.LastConquested - 3) + i;
-            int k = i - 1;
-            conquestImages[k].sprite = Sprites.GetConquestSprite (j.ToString ());
+            conquestImages[i - 1].sprite = Sprites.GetConquestSprite (j.ToString ());
             // A localized entry "conquesttype" + target number must exist for every target that
             // can be shown.
             conquestTexts [i - 1].text = LocalizedText.Texts [string.Format ("{0}{1}", "conquesttype", j)];

@@ -118,8 +118,7 @@ public class CreateHumanItem : MonoBehaviour {
             increaseButtonText.text = clickCap == 0 ? "+1" : string.Format("+{0}", clickCap);
             // With nothing affordable the label still shows the single-citizen price of 20.
             foodCost = clickCap == 0 ? 20 : foodCost;//default 20 foods
-            string c = foodCost > DataStore.Instance.Resources["food"] ? string.Format("<color=red>-{0}</color>", foodCost) : string.Format("-{0}", foodCost);
-            food.text = c;
+            food.text = foodCost > DataStore.Instance.Resources["food"] ? string.Format("<color=red>-{0}</color>", foodCost) : string.Format("-{0}", foodCost);
         }
         // These toggles switch the button between the food-cost display and the gold-timer
         // display.

@@ -2329,8 +2329,7 @@ public class DataStore : MonoBehaviour
                 Resources["leather"] = (float) Resources["leather"] - (float) Population["laboureres"];
                 Resources["piety"] = (float) Resources["piety"] - (float) Population["laboureres"];
 
-                float updateAmount = Convert.ToSingle(Wonder["progress"]) + (float)Population["laboureres"] / (1000000.0f * Mathf.Pow(1.5f, Convert.ToInt32(Wonder["total"])));
-                Wonder["progress"] = updateAmount;
+                Wonder["progress"] = Convert.ToSingle(Wonder["progress"]) + (float)Population["laboureres"] / (1000000.0f * Mathf.Pow(1.5f, Convert.ToInt32(Wonder["total"])));
                 
                 YJTopicManager.Instance.Publish("onwonderupdated", null);
                 YJTopicManager.Instance.Publish("onwondersufficientresources", null);
@@ -3303,8 +3302,7 @@ public class DataStore : MonoBehaviour
             yield return null;
         }
         
-        AsyncOperation aop = Application.LoadLevelAsync("game");
-        yield return aop;
+        yield return Application.LoadLevelAsync("game");
 
         // The waits give the loading animator one second before its hide animation and one second
         // after, before the object is destroyed.

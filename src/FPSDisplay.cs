@@ -19,8 +19,6 @@ public class FPSDisplay : MonoBehaviour {
 		// 0.026 give 0.017, about 59 fps.
 		deltaTime += (Time.deltaTime - deltaTime) * 0.1f;
 		float fps = 1.0f / deltaTime;
-		string text = string.Format("{0:0.} fps", fps);
-
-		this.text.text = text;
+		text.text = string.Format("{0:0.} fps", fps);
 	}
 }

@@ -314,8 +314,7 @@ public class FightManager
 		// Spawns up to one mob per 50 population. Example: population 500 with rand 0.37 gives
 		// ceil(3.7) = 4. A rand of exactly 0 spawns none and starts no fight.
 		float pop = DataStore.Instance.Population["current"]/50f;
-		float soldiers = rand*pop;
-		int mobs = Mathf.CeilToInt(soldiers);
+		int mobs = Mathf.CeilToInt(rand*pop);
 		DataStore.Instance.Population[key] = (float)mobs;
 		if (mobs > 0)
 		{

@@ -8,7 +8,6 @@ public class GotoScene : MonoBehaviour {
 	// Use this for initialization
 	IEnumerator Start () {
 		// Loading begins as soon as this object starts. The coroutine ends when loading completes.
-		AsyncOperation aop = Application.LoadLevelAsync (sceneName);
-		yield return aop;
+		yield return Application.LoadLevelAsync (sceneName);
 	}
 }

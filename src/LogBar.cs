@@ -24,8 +24,7 @@ public class LogBar : MonoBehaviour
 	{
 		Instance = this;
 		// Includes inactive children so that every pooled label is gathered.
-		Text[] list = GetComponentsInChildren<Text>(true);
-		availableTexts = new List<Text>(list);
+		availableTexts = new List<Text>(GetComponentsInChildren<Text>(true));
 		showingTexts = new List<Text>();
 
 		foreach (var availableText in availableTexts)

@@ -19,8 +19,6 @@ public class Stat_CivName : MonoBehaviour
 	void Gametick(object obj)
 	{
 		// Falls back to the localized default when no name is set, whether null or empty.
-		string name = string.IsNullOrEmpty(DataStore.Instance.CivName) ? LocalizedText.Texts["defaultname"] : DataStore.Instance.CivName;
-
-		text.text = name;
+		text.text = string.IsNullOrEmpty(DataStore.Instance.CivName) ? LocalizedText.Texts["defaultname"] : DataStore.Instance.CivName;
 	}
 }

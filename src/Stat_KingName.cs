@@ -18,8 +18,6 @@ public class Stat_KingName : MonoBehaviour
 	void Gametick(object obj)
 	{
 		// Uses the localized default king name when none is stored.
-		string name = string.IsNullOrEmpty(DataStore.Instance.KingName) ? LocalizedText.Texts["defaultkingname"] : DataStore.Instance.KingName;
-
-		text.text = name;
+		text.text = string.IsNullOrEmpty(DataStore.Instance.KingName) ? LocalizedText.Texts["defaultkingname"] : DataStore.Instance.KingName;
 	}
 }

@@ -178,8 +178,7 @@ public class YJDataManager : YJManager
             for (int j = 0; j < titles.Count; ++j)
             {
                 // A row shorter than the title row gets null for its missing trailing columns.
-                object temp = (j > results[i].Count - 1) ? null : results[i][j];
-                row.Add(titles[j], temp);
+                row.Add(titles[j], (j > results[i].Count - 1) ? null : results[i][j]);
             }
             // The first column is the row id. A duplicate id throws from Add and aborts parsing
             // the whole table.

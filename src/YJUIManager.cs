@@ -101,8 +101,7 @@ public class YJUIManager : YJManager {
     /// </summary>
     public void CreateUIAsync(string prefab, Transform parent, Action<GameObject, object> callback, object args = null)
     {
-        string path = prefab;
-        YJAssetManager.Instance.LoadAsync(path, (UnityEngine.Object o, object cbArgs) =>
+        YJAssetManager.Instance.LoadAsync(prefab, (UnityEngine.Object o, object cbArgs) =>
         {
             GameObject go = GameObject.Instantiate(o) as GameObject;
             go.transform.SetParent(parent, false);
