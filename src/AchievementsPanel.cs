@@ -86,7 +86,7 @@ public class AchievementsPanel : MonoBehaviour
         int index = 0;
         foreach(var achievement in DataStore.Instance.Achievements)
         {
-            Transform item = (Transform)Instantiate(achievementTemplate);
+            Transform item = Instantiate(achievementTemplate);
             item.name = achievement.Key;
             item.SetParent(itemContent);
             item.localPosition = Vector3.zero;

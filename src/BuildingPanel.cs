@@ -139,7 +139,7 @@ public class BuildingPanel : MonoBehaviour
 
     IEnumerator SpawnItems(List<string> items, Transform itemTrs) {
         for (int i = 0; i < items.Count; i++) {
-            Transform item = (Transform)Instantiate(buildingItemTemplate);
+            Transform item = Instantiate(buildingItemTemplate);
             item.name = items[i];
             item.SetParent(itemTrs);
             item.localPosition = Vector3.zero;

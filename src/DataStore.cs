@@ -1676,9 +1676,9 @@ public class DataStore : MonoBehaviour
 
         // Each clan member adds 1% to every net rate. This multiplier is applied after the
         // population is subtracted, so a negative food balance grows larger in a bigger clan.
-        NetResources["food"] = (float)food * (1 + (int)ClanMembers/100.0f);
-        NetResources["wood"] = (float)wood * (1 + (int)ClanMembers / 100.0f);
-        NetResources["stone"] = (float)stone * (1 + (int)ClanMembers / 100.0f);
+        NetResources["food"] = food * (1 + (int)ClanMembers/100.0f);
+        NetResources["wood"] = wood * (1 + (int)ClanMembers / 100.0f);
+        NetResources["stone"] = stone * (1 + (int)ClanMembers / 100.0f);
         
         YJTopicManager.Instance.Publish("netresourceupdated", null);
     }

@@ -575,7 +575,7 @@ public class GameMaster : MonoBehaviour
     {
         // Iterating over a copy lets BuildingTimerUpdate add or remove entries without breaking
         // the enumeration.
-        var timerDict = new Dictionary<string, System.Collections.Generic.Dictionary<string,int>>(DataStore.Instance.BuildingTimer);
+        var timerDict = new Dictionary<string, Dictionary<string,int>>(DataStore.Instance.BuildingTimer);
         if (timerDict.Count == 0) return;
         
         foreach (var kvp in timerDict)
@@ -706,7 +706,7 @@ public class GameMaster : MonoBehaviour
         // 1000 steps are ever run, however long the player was away.
         if (offlineTime < maxSteps)
         {
-            maxSteps = (int)offlineTime;
+            maxSteps = offlineTime;
             efficient = (float)DataStore.Instance.OfflineEfficiency;
         }
         var totals = new Dictionary<string, float>();
@@ -895,7 +895,7 @@ public class GameMaster : MonoBehaviour
 
     private void OfflineBuildingTimer(double seconds)
     {
-        var timerDict = new Dictionary<string, System.Collections.Generic.Dictionary<string,int>>(DataStore.Instance.BuildingTimer);
+        var timerDict = new Dictionary<string, Dictionary<string,int>>(DataStore.Instance.BuildingTimer);
         if (timerDict.Count == 0) return;
         
         foreach (var kvp in timerDict)

@@ -19,7 +19,7 @@ public class MyWonderArea : MonoBehaviour
         grid = transform.Find("grid");
 
         for (int i = 0; i < keys.Count; i++) {
-            Transform item = (Transform)Instantiate(bonusLabelTemplate);
+            Transform item = Instantiate(bonusLabelTemplate);
             item.name = keys[i];
 
             item.gameObject.AddComponent<BonusLabel>().Init(keys[i]);

@@ -161,7 +161,7 @@ namespace PathologicalGames
             Transform inst = TakeParked(prefab);
             if (inst == null)
             {
-                GameObject copy = (GameObject)Instantiate(prefab);
+                GameObject copy = Instantiate(prefab);
                 copy.name = prefab.name;
                 inst = copy.transform;
                 prefabOf[inst] = prefab;

@@ -92,7 +92,7 @@ namespace Game.Tests
             Assert.False(GameTest.Get(row + "10x").GetComponent<Button>().interactable);
             Assert.Equal(Color.white, GameTest.Label(row + "1x/Text").color);
             Assert.True(GameTest.Get(row + "1x").GetComponent<Button>().interactable);
-            Assert.Equal(10, (int)DataStore.Instance.ClickCaps["populationcaps"]);
+            Assert.Equal(10, DataStore.Instance.ClickCaps["populationcaps"]);
         }
 
         [Fact]
