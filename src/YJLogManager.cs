@@ -30,7 +30,7 @@ public class YJLogManager : YJManager {
 	private IEnumerator ReportLog()
 	{
 		while (true) {
-			yield return new WaitForSeconds (5.0f);
+			yield return new WaitForSeconds (YJEngineConfig.LOG_REPORT_INTERVAL);
 		}
 	}
 

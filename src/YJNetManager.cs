@@ -195,8 +195,8 @@ public class YJNetManager : YJManager {
 			}
 
 			//取长度
-			byte[] lenData = new byte[4];
-			Array.Copy (readData, lenData, 4);
+			byte[] lenData = new byte[RPC_HEADER_LENGTH];
+			Array.Copy (readData, lenData, RPC_HEADER_LENGTH);
 			int bodyLength = YJStringHelper.BytesToInt (lenData);
             // A body length of zero or less stops parsing, and those bytes stay in readData.
             if (bodyLength <= 0 || readData.Length < bodyLength + RPC_HEADER_LENGTH) {
@@ -205,13 +205,13 @@ public class YJNetManager : YJManager {
 
 			//取包体数据
 			byte[] bodyData = new byte[bodyLength];
-			Array.Copy (readData, 4, bodyData, 0, bodyLength);
+			Array.Copy (readData, RPC_HEADER_LENGTH, bodyData, 0, bodyLength);
 
 			//截取剩余的数据放入readData
-			int bodyleft = readData.Length - 4 - bodyLength;
+			int bodyleft = readData.Length - RPC_HEADER_LENGTH - bodyLength;
 			if (bodyleft > 0) {
 				byte[] left = new byte[bodyleft];
-				Array.Copy (readData, (4 + bodyLength), left, 0, bodyleft);
+				Array.Copy (readData, (RPC_HEADER_LENGTH + bodyLength), left, 0, bodyleft);
 				readData = left;
 			} else {
 				readData = new byte[0];
