@@ -272,7 +272,7 @@ public class UpgradeItem : MonoBehaviour
         // The cost row and button label show only while idle. The progress bar, price and coin
         // show only while the timer runs.
         cost.gameObject.SetActive(!DataStore.Instance.UpgradeTimer.ContainsKey(Key));
-        increaseButtonText.gameObject.SetActive(!DataStore.Instance.UpgradeTimer.ContainsKey(Key)); ;
+        increaseButtonText.gameObject.SetActive(!DataStore.Instance.UpgradeTimer.ContainsKey(Key));
         progress.gameObject.SetActive(DataStore.Instance.UpgradeTimer.ContainsKey(Key));
         increasePrise.gameObject.SetActive(DataStore.Instance.UpgradeTimer.ContainsKey(Key));
         increaseCoin.gameObject.SetActive(DataStore.Instance.UpgradeTimer.ContainsKey(Key));

@@ -13,7 +13,6 @@ public class VideoItem : MonoBehaviour {
 	/// </summary>
 	public void Init() {
 		gameObject.SetActive(false);
-		gameObject.SetActive(false);
 
 		gold = transform.Find("Gain/Text").GetComponent<Text>();
 		rmb = transform.Find("Cost/Text").GetComponent<Text>();

@@ -35,7 +35,7 @@ public class YJTimeManager : YJManager {
     public void OnSyncServerTime(int servTime, int milliSec)
     {
         serverTime = servTime + milliSec * 0.001;
-        lastSyncTime = Time.realtimeSinceStartup; ;
+        lastSyncTime = Time.realtimeSinceStartup;
     }
 
     /// <summary>
